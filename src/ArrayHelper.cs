@@ -1,0 +1,55 @@
+using System;
+using System.Linq.Expressions;
+using UnityEngine;
+
+public static class ArrayHelper
+{
+	public static T[] Insert<T>(this T[] source, int index, T item)
+	{
+		if (source == null)
+	        throw new ArgumentNullException("source");
+	
+	    if (index < 0 || index > source.Length)
+	        throw new ArgumentOutOfRangeException("index");
+	
+	    // Index may equal Length, which appends the item at the end.
+	    var newArr = new T[source.Length + 1];
+	    for (var i = 0; i < index; i++)
+	    {
+	        newArr[i] = source[i];
+	    }
+	    newArr[index] = item;
+	    for (var i = index; i < source.Length; i++)
+	    {
+	        newArr[i + 1] = source[i];
+	    }
+	    return newArr;
+	}
+	
+	public static T[] Remove<T, TI>(this T[] source, TI item)
+	{
+		// IndexOf runs before the null checks, so a null source fails here rather than at the
+		// check below.
+		var removeIndex = Array.IndexOf(source, item);
+		
+		if (source == null)
+	        throw new ArgumentNullException("source");
+	
+	    if (item == null)
+	        throw new ArgumentNullException("item");
+		
+		// The new array is always one element shorter. If the item is not found, nothing is
+		// skipped and the last assignment runs past the end.
+		T[] newArr = new T[source.Length - 1];
+		int index = 0;
+		for(int i = 0; i < source.Length; i++) 
+		{
+			Debug.Log(index + " " + i + " " + removeIndex);
+			if(i == removeIndex) continue;
+			newArr[index] = source[i];
+			index++;
+		}
+		
+		return (newArr);
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class OrbGroup : MonoBehaviour
+{
+	protected int collectedCount;
+
+	public void Start ()
+	{
+		
+	}
+}
