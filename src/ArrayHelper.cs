@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Linq.Expressions;
 using UnityEngine;
 
@@ -51,5 +53,23 @@ public static class ArrayHelper
 		}
 		
 		return (newArr);
+	}
+	
+	/// <summary>
+	/// One element chosen uniformly at random; an empty sequence gives default, which callers
+	/// treat as nothing to pick.
+	/// </summary>
+	public static T RandomElement<T>(this IEnumerable<T> source)
+	{
+		List<T> items = source.ToList();
+		return items.Count == 0 ? default(T) : items[UnityEngine.Random.Range(0, items.Count)];
+	}
+	
+	/// <summary>
+	/// Removes all white space, not only at the ends, so "chestCount == 2" becomes "chestCount==2".
+	/// </summary>
+	public static string RemoveWhitespace(this string source)
+	{
+		return new string(source.Where(c => !char.IsWhiteSpace(c)).ToArray());
 	}
 }

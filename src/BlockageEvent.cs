@@ -330,9 +330,9 @@ public class BlockageEvent : LandingEvent
 
 			// The jewel call plays for locale "en"; other locales use the shimmer group.
 			if (LocalisationManager.CurrentLocale.Equals("en"))
-				AudioManager.Play("jewel_shape_group",parameters: parameters.ToArray());
+				AudioManager.Play("jewel_shape_group",1,parameters.ToArray());
 			else
-				AudioManager.Play("jewel_shape_group_shimmer",parameters: parameters.ToArray());
+				AudioManager.Play("jewel_shape_group_shimmer",1,parameters.ToArray());
 		}
 	}
 

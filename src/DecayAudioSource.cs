@@ -11,13 +11,13 @@ public class DecayAudioSource : MonoBehaviour
 	private float timer;			// amount of time we've been decaying for
 	private float initialVolume;	// volume of the source when we start decaying
 
-	private AudioSource cachedAudioSource;		// To avoid using GetComponent boxing and unboxing every frame we cache the audioSource which we add in code that manages this class.
+	private AudioSource cachedAudioSource;		// To avoid using GetComponent boxing and unboxing every frame we cache the audioSource.
 
 	public void Awake()
 	{
 		if(cachedAudioSource == null)
 		{
-			this.cachedAudioSource = gameObject.AddComponent<AudioSource>();	// I guess there's no way to dynamically add AudioSources in the editor...
+			this.cachedAudioSource = GetComponent<AudioSource>();	// the one RequireComponent adds, which AudioManager checks for a free decay source
 		}
 	}
 

@@ -36,8 +36,8 @@ public class LanguageSelectSceneController : LocaleDownloaderSceneController
 	{
 		base.OnDownloadStarted(locale);
 		
-		downloadModal.Show();
-		languageModal.Hide();
+		downloadModal.Show(true);
+		languageModal.Hide(true);
 	}
 	
 	public override void OnDownloadCancelled()
@@ -63,8 +63,8 @@ public class LanguageSelectSceneController : LocaleDownloaderSceneController
 			OnDownloadCancelled ();
 			// Sets LocalisationManager.cancelRequested after the local state is reset.
 			LocalisationManager.cancelRequested = true;
-			this.downloadModal.Hide ();
-			this.languageModal.Show ();
+			this.downloadModal.Hide (true);
+			this.languageModal.Show (true);
 		}
 		else if(languageModal.isActive)
 		{

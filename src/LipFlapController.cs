@@ -17,6 +17,12 @@ public class LipFlapController : MonoBehaviour
 	
 	private GAFBakedObject transformObject;
 	
+	void Awake ()
+	{
+		lipFlapAnim = GetComponent<tk2dSpriteAnimator>();
+		SetTransformObject();
+	}
+	
 	// Update is called once per frame
 	void Update ()
 	{

@@ -110,7 +110,7 @@ public class ShadowCaster : MonoBehaviour {
 					transform.position.x,
 					transform.position.y - transform.localScale.y * 0.5f,
 					transform.position.z);
-			RaycastHit2D heightHit = Physics2D.Raycast(heightOrigin, rayDir, maxHeightRay, LayerMask.NameToLayer("Collectable"));
+			RaycastHit2D heightHit = Physics2D.Raycast(heightOrigin, rayDir, maxHeightRay, 1 << LayerMask.NameToLayer("Collectable"));
 			
 			if(showHeightRay) {
 				Debug.DrawRay(heightOrigin, rayDir * maxHeightRay, Color.green);
@@ -139,7 +139,7 @@ public class ShadowCaster : MonoBehaviour {
 		for(int i = 0; i < numOfRays; i++) {
 			Vector3 rayOrigin = originLeft + i * originStep;
 			
-			RaycastHit2D rayHit = Physics2D.Raycast(rayOrigin, rayDir, rayDistance, LayerMask.NameToLayer("Collectable"));
+			RaycastHit2D rayHit = Physics2D.Raycast(rayOrigin, rayDir, rayDistance, 1 << LayerMask.NameToLayer("Collectable"));
 
 			if(showShadowRays) {
 				Debug.DrawRay(rayOrigin, rayDir * rayDistance, Color.red);

@@ -180,7 +180,8 @@ public class UserProfile : DBEntity<UProfile>
         {
             // Each type must exist in the JewelItem table. A missing one throws before the batch
             // insert, and the padding already removed is not restored.
-            var jewelItem = GameData.DB.Table<JewelItem>().First(j => j.Id == jewelTypes[i].id);
+            var jewelId = jewelTypes[i].id;
+            var jewelItem = GameData.DB.Table<JewelItem>().First(j => j.Id == jewelId);
             collectedJewelItems.Add(new CollectedJewelItem
             {
                 UProfileId = uProfileId,

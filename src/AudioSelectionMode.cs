@@ -1,0 +1,9 @@
+/// <summary>
+/// How a container picks its next child: Linear takes the first unplayed one, Random any unplayed
+/// one.
+/// </summary>
+public enum AudioSelectionMode
+{
+	Linear,
+	Random
+}

@@ -1,0 +1,48 @@
+// Stand-in for the Unity engine (UnityEngine.Ray, Plane): plain C# that does the real work; not Unity's code.
+namespace UnityEngine
+{
+	public struct Ray
+	{
+		private Vector3 m_Origin;
+		private Vector3 m_Direction;
+
+		public Ray(Vector3 origin, Vector3 direction)
+		{
+			m_Origin = origin;
+			m_Direction = direction.normalized;
+		}
+
+		public Vector3 origin { get { return m_Origin; } }
+		public Vector3 direction { get { return m_Direction; } }
+
+		public Vector3 GetPoint(float distance)
+		{
+			return m_Origin + m_Direction * distance;
+		}
+
+		public override string ToString()
+		{
+			return "Origin: " + m_Origin + ", Dir: " + m_Direction;
+		}
+	}
+
+	public struct Plane
+	{
+		private Vector3 m_Normal;
+		private float m_Distance;
+
+		public Plane(Vector3 inNormal, Vector3 inPoint)
+		{
+			m_Normal = inNormal.normalized;
+			m_Distance = -Vector3.Dot(m_Normal, inPoint);
+		}
+
+		public Vector3 normal { get { return m_Normal; } }
+		public float distance { get { return m_Distance; } }
+
+		public float GetDistanceToPoint(Vector3 point)
+		{
+			return Vector3.Dot(m_Normal, point) + m_Distance;
+		}
+	}
+}

@@ -1,0 +1,157 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// J20: the puzzle box, played from PuzzleBoxScene with a profile and its collected jewels made
+/// through GameData/UserProfile.
+/// </summary>
+public class PuzzleTests : JobTest
+{
+	static JewelType Type(string shape)
+	{
+		return PuzzleJewelHelper.GetJewelCollection().jewels.First(j => j.shape == shape);
+	}
+
+	/// <summary>
+	/// A profile on the given puzzle holding the given jewels, then the scene opened on it.
+	/// </summary>
+	static void Open(int puzzleId, bool firstPlay, params string[] shapes)
+	{
+		GameData.ClearGameData();
+		ProfileManager.CreateNewProfile(0, "Ann");
+		ProfileManager.ActiveProfile.PuzzleId = puzzleId;
+		ProfileManager.ActiveProfile.IsJewelBoxGameFirstPlay = firstPlay;
+		ProfileManager.ActiveProfile.CollectJewels(shapes.Select(Type).ToArray());
+		Host.Start("PuzzleBoxScene");
+		Run("wait 1");
+	}
+
+	static PuzzleJewel DockJewel(string shape)
+	{
+		return Object.FindObjectsOfType<PuzzleJewel>().First(j => j.jewelType.shape == shape && j.transform.parent.GetComponent<JewelDockSlot>() != null);
+	}
+
+	static JewelPuzzleSlot Slot(string shape, bool isStatic = false)
+	{
+		return Object.FindObjectsOfType<JewelPuzzleSlot>().First(s => s.jewelType.shape == shape && s.isStaticJewel == isStatic && !s.isHoldingJewel);
+	}
+
+	/// <summary>
+	/// A finger down on the jewel, moved in ten steps to the world point, and lifted.
+	/// </summary>
+	static void Drag(PuzzleJewel jewel, Vector3 world)
+	{
+		Vector2 from = Host.ScreenPoint(jewel.gameObject);
+		Vector2 to = Camera.main.WorldToScreenPoint(world);
+		Input.QueueFrame(Finger(from, TouchPhase.Began));
+		for (int i = 1; i <= 10; i++)
+		{
+			Input.QueueFrame(Finger(Vector2.Lerp(from, to, i / 10f), TouchPhase.Moved));
+		}
+		Input.QueueFrame(Finger(to, TouchPhase.Ended));
+		Host.Frames(13);
+		Run("wait 1");
+	}
+
+	static Touch Finger(Vector2 position, TouchPhase phase)
+	{
+		Touch touch = new Touch();
+		touch.position = position;
+		touch.phase = phase;
+		touch.tapCount = 1;
+		return touch;
+	}
+
+	static void Place(string shape)
+	{
+		Drag(DockJewel(shape), Slot(shape).transform.position);
+	}
+
+	[Fact]
+	public void J20_PlacingEveryJewelRevealsThePrizeAndOpensTheGalleryOnTheNextPuzzle()
+	{
+		Open(0, true, "circle", "triangle", "square");
+		Assert.Equal(3, Object.FindObjectsOfType<JewelPuzzleSlot>().Length);
+		Assert.Contains("sound: tutorial_1", log);
+		Place("circle");
+		Place("triangle");
+		Place("square");
+		Assert.Equal(3, log.Count(l => l == "sound: correct_slot_sfx"));
+		Assert.Equal(1, ProfileManager.ActiveProfile.PuzzleId);
+		Assert.Empty(ProfileManager.ActiveProfile.GetCollectedJewels());
+		// Puzzle 0 is a tutorial box, so its completion has the tutorial's audio.
+		Assert.Contains("sound: tutorial_complete", log);
+		Run("wait 4");
+		Assert.Equal(PrizeOrder.GetPrizeSpriteName(0), GameObject.Find("Prize").GetComponent<tk2dSprite>().CurrentSprite.name);
+		Run("wait 6");
+		Assert.Equal("GalleryScene", Scene);
+		Assert.True(GallerySceneController.isPlacingRevealedPrize);
+		Assert.False(ProfileManager.ActiveProfile.HasCompletedAllPuzzleBoxes);
+	}
+
+	[Fact]
+	public void JewelDroppedOnASlotOfAnotherTypeSlidesBack()
+	{
+		Open(0, false, "circle", "triangle", "square");
+		PuzzleJewel circle = DockJewel("circle");
+		Vector3 rest = circle.transform.position;
+		Drag(circle, Slot("square").transform.position);
+		Assert.Equal(rest, circle.transform.position);
+		Assert.NotNull(circle.transform.parent.GetComponent<JewelDockSlot>());
+		Assert.False(Slot("square").isHoldingJewel);
+		Assert.Contains("sound: feedback_incorrect_1", log);
+		Assert.DoesNotContain("sound: correct_slot_sfx", log);
+	}
+
+	[Fact]
+	public void StaticSlotTakesNoJewelButItsTwinDoes()
+	{
+		Open(1, false, "circle");
+		Drag(DockJewel("circle"), Slot("circle", true).transform.position);
+		Assert.DoesNotContain("sound: correct_slot_sfx", log);
+		Drag(DockJewel("circle"), Slot("circle").transform.position);
+		Assert.Contains("sound: correct_slot_sfx", log);
+		Assert.Equal(1, ProfileManager.ActiveProfile.PuzzleId);
+	}
+
+	[Fact]
+	public void JewelsTheProfileHasNotCollectedLeaveEmptyDockSlots()
+	{
+		Open(1, false, "hexagon", "oval");
+		Assert.Equal(4, Object.FindObjectsOfType<JewelDockSlot>().Length);
+		Assert.Equal(new[] { "hexagon", "oval" }, Object.FindObjectsOfType<PuzzleJewel>().Select(j => j.jewelType.shape).OrderBy(s => s));
+		Assert.Equal(2, Object.FindObjectsOfType<JewelDockSlot>().Count(s => !s.isHoldingJewel));
+	}
+
+	[Fact]
+	public void TheLastPuzzleSavesThatEveryBoxIsComplete()
+	{
+		string[] shapes = { "hexagon", "oval", "pentagon", "circle", "rectangle", "trapezoid" };
+		Open(3, false, shapes);
+		// Slots without outlines pick the first-time line of the group, and only that one.
+		Assert.Contains("sound: return_no_outlines_first", log);
+		Assert.DoesNotContain("sound: return_no_outlines", log);
+		foreach (string shape in shapes)
+		{
+			Place(shape);
+		}
+		Assert.Equal(4, ProfileManager.ActiveProfile.PuzzleId);
+		Run("wait 10");
+		Assert.True(ProfileManager.ActiveProfile.HasCompletedAllPuzzleBoxes);
+		Assert.Contains("sound: game_complete_group", log);
+		Assert.Equal("GalleryScene", Scene);
+	}
+
+	[Fact]
+	public void BackAnsweredNoStaysAndYesClearsTheJewelsForTheHub()
+	{
+		Open(0, false, "circle", "square");
+		Run("key Escape", "answer no", "wait 1");
+		Assert.Equal("PuzzleBoxScene", Scene);
+		Assert.Equal(2, ProfileManager.ActiveProfile.GetCollectedJewels().Count);
+		Run("key Escape", "answer yes", "wait 1");
+		Assert.Equal("HubScene", Scene);
+		Assert.Empty(ProfileManager.ActiveProfile.GetCollectedJewels());
+	}
+}
