@@ -116,8 +116,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The scene's AudioManager (under a parent, as its Awake logs the parent's name) with a
-	/// placeholder clip for each name; "name@channel" picks the channel, else music clips go
-	/// to "music" and the rest to "sfx".
+	/// placeholder clip for each name, playing once at a time; "name@channel" picks the channel,
+	/// else music clips go to "music" and the rest to "sfx".
 	/// </summary>
 	public static AudioManager Audio(params string[] clips)
 	{
@@ -131,6 +131,7 @@ public static partial class Scenes
 			def.name = parts[0];
 			def.channel = parts.Length > 1 ? parts[1] : (parts[0].Contains("music") ? "music" : "sfx");
 			def.clip = Resources.Load<AudioClip>("Audio/" + parts[0]);
+			def.intParam = 1;
 			manager.sceneAudio.Add(def);
 		}
 		return manager;

@@ -215,7 +215,7 @@ public partial class AudioManager: MonoBehaviour {
 	public static void Play(string clipName, int priority, params object[] args)	{
 		if(Instance != null) {
 			var actions = args.OfType<TimedAction>().ToArray();
-			args = args.Except(actions).ToArray();
+			args = args.Where(a => !(a is TimedAction)).ToArray();
 		  Instance.PlayInternal(clipName, priority, actions, iTween.Hash(args));
 		}
 	}

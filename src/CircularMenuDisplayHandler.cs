@@ -295,7 +295,7 @@ public class CircularMenuDisplayHandler : MonoBehaviour
 					
 				if (Mathf.Abs(distanceFromCurrentSlot) > middleOption)
 				{
-					int nextSlot = GetNextVacantSlot(distanceFromCurrentSlot < 0, menuSlotIndex-1, menuOption.GetComponent<MenuOption>().menuOrderIndex);
+					int nextSlot = GetNextVacantSlot(distanceFromCurrentSlot < 0, distanceFromCurrentSlot < 0 ? menuSlotIndex+1 : menuSlotIndex-1, menuOption.GetComponent<MenuOption>().menuOrderIndex);
 					if (nextSlot >= 0)
 					{
 						menuOption.transform.parent = menuSlots[nextSlot].transform;

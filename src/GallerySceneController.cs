@@ -224,12 +224,11 @@ public class GallerySceneController : SceneController
     Vector3 menuOptionPos = menuOption.transform.position;
 
     Debug.Log("Centre on prize " + itemIndex + " object name = " + menuOption.gameObject.name + " with pos = " + menuOptionPos);
-    // Scrolls by negative |x|, so an item on the left moves further left; the wrapping slots bring
-    // it round again.
+    // Scrolls by -x on either side, so the item ends at the centre.
     if (menuOptionPos.x > 0)
       prizeGalleryMenu.ScrollByAmount(-menuOptionPos.x);
     else
-      prizeGalleryMenu.ScrollByAmount(menuOptionPos.x);
+      prizeGalleryMenu.ScrollByAmount(-menuOptionPos.x);
 
     return menuOption;
   }

@@ -89,13 +89,14 @@ public class GameCameraController : MonoBehaviour
 	{
 		cachedCamera = GetComponent<Camera>();
 		baseSize = cachedCamera.orthographicSize;
-		player = FindObjectOfType<PlayerController>();
-		ResetTarget();
 	}
 
 	protected void Start()
 	{
-		// The first frame starts on the player rather than gliding there.
+		// Looked up in Start, so a player built after the camera is found too; the first frame then
+		// starts on the player rather than gliding there.
+		player = FindObjectOfType<PlayerController>();
+		ResetTarget();
 		if (target != null)
 			transform.position = DesiredPosition();
 	}

@@ -49,6 +49,7 @@ public class HubSceneController : SceneController
 		AudioManager.GetTimeoutTrigger ().callbacks.Add (new TimedAction (BobGalleryButton, 0f, "gallery_timeout"));
 		AudioManager.GetTimeoutTrigger ().callbacks.Add (new TimedAction (PlayWiggle, 0.5f, "pick_level_timeout"));
 		AudioManager.TimeoutEnabled = true;
+		galleryButton.SetActive(!ProfileManager.ActiveProfile.IsFlyingGameFirstPlay);
 		
 		// First visit: touch, menu and gallery stay hidden until the intro animation reveals them.
 		if (ProfileManager.ActiveProfile.IsHubSceneFirstPlay) 

@@ -68,7 +68,7 @@ public class LocalisationManager
 			// Check whether the current language has been changed via an in-game dropdown list
 			string storedLang = PlayerPrefs.GetString("locale",null);
 			string currentLang = OverrideLocale;
-			if (storedLang != null && storedLang != currentLang)
+			if (currentLang != null && storedLang != currentLang)
 			{
 				PlayerPrefs.SetString ("locale", currentLang);
 				if (currentLocaleUpdated != null)

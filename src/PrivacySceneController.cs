@@ -61,13 +61,18 @@ public class PrivacySceneController : SceneController
 	}
 
 	/// <summary>
-	/// WWW is used because streaming assets may not be readable with File on some platforms. Any
-	/// write error reports false.
+	/// WWW is used because streaming assets may not be readable with File on some platforms. A
+	/// missing source or any write error reports false.
 	/// </summary>
 	protected IEnumerator CopyStreamingAssetToPersistent(string sourcePath, string destPath, System.Action<bool> completeCallback)
 	{
 		WWW www = new WWW(sourcePath);
 		yield return www;
+		if (!string.IsNullOrEmpty(www.error))
+		{
+			completeCallback(false);
+			yield break;
+		}
 		
 		try
 		{
@@ -88,7 +93,7 @@ public class PrivacySceneController : SceneController
 		}
 		else
 		{
-			InitWebView ("file://android_asset/error.htm");
+			InitWebView ("file:///android_asset/error.htm");
 		}
 	}
 	

@@ -67,7 +67,6 @@ public class PuzzleBoxSceneController : SceneController
 
         if( ProfileManager.ActiveProfile.IsJewelBoxGameFirstPlay )
         {
-            ProfileManager.ActiveProfile.IsJewelBoxGameFirstPlay = false;
             args.Add( "firstNoOutlines" );
             // Only puzzle 10 is treated as the first puzzle with unoutlined slots in the tutorial.
             args.Add( ProfileManager.ActiveProfile.PuzzleId == 10 );

@@ -117,11 +117,6 @@ public static partial class Scenes
 			"trace_pattern_press_sfx", "blockage_opens_sfx", "gem_stinger" });
 		clips.AddRange(Enumerable.Range(1, 5).Select(i => "coin_sfx_0" + i));
 		AudioManager manager = Audio(clips.ToArray());
-		// Up to three of one sound effect at once (a clip's intParam caps its simultaneous plays).
-		foreach (AudioClipDef def in manager.sceneAudio.Where(d => d.channel == "sfx"))
-		{
-			def.intParam = 3;
-		}
 		manager.channels.AddRange(new[] { "Shimmer", "Shine", "sfx_loop" }.Select(n => new AudioChannelDef(n)));
 		return new[] { "Shimmer", "Shine" }.Select(channel =>
 		{
@@ -133,38 +128,27 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The character clip's sequences (30 frames a second): flight, pickups, collisions, chests and each level's blockage.
+	/// The character clip's sequences, one after another at 30 frames a second: flight, pickups, collisions,
+	/// chests and each level's blockage.
 	/// </summary>
 	static List<GAFSequence> Sequences()
 	{
-		var lengths = new List<KeyValuePair<string, uint>>();
-		foreach (string name in new[] { "fly_slow_000", "fly_fast_000", "fly_up_045", "fly_down_-045", "collide_static", "arrive_at_chest",
-			"chest_magic_01", "chest_magic_02", "chest_magic_03", "wait_for_interaction_chest", "chest_celebrate_01",
-			"collect_01", "collect_02", "collect_03", "collect_04", "collect_05" })
+		string levels = string.Join(" ", new[] { "palace", "market", "beach", "stargarden" }.Select(l => string.Join(" ", new[] { "_intro", "_magic_idle", "_magic_interaction", "_cast_spell", "_cheer" }.Select(s => l + s))));
+		var lengths = new Dictionary<string, uint>
 		{
-			lengths.Add(new KeyValuePair<string, uint>(name, 30));
-		}
-		foreach (string name in new[] { "fly_down_transition", "fly_up_transition", "fly_slow_transition", "fly_fast_transition" })
-		{
-			lengths.Add(new KeyValuePair<string, uint>(name, 8));
-		}
-		foreach (string name in new[] { "collide_01", "collide_02", "return_to_carpet" })
-		{
-			lengths.Add(new KeyValuePair<string, uint>(name, 20));
-		}
-		foreach (string level in new[] { "palace", "market", "beach", "stargarden" })
-		{
-			foreach (string suffix in new[] { "_intro", "_magic_idle", "_magic_interaction", "_cast_spell", "_cheer" })
-			{
-				lengths.Add(new KeyValuePair<string, uint>(level + suffix, 30));
-			}
-		}
+			{ "fly_slow_000 fly_fast_000 fly_up_045 fly_down_-045 collide_static arrive_at_chest chest_magic_01 chest_magic_02 chest_magic_03 wait_for_interaction_chest chest_celebrate_01 collect_01 collect_02 collect_03 collect_04 collect_05 " + levels, 30 },
+			{ "fly_down_transition fly_up_transition fly_slow_transition fly_fast_transition", 8 },
+			{ "collide_01 collide_02 return_to_carpet", 20 }
+		};
 		var sequences = new List<GAFSequence>();
 		uint frame = 1;
 		foreach (var entry in lengths)
 		{
-			sequences.Add(new GAFSequence { name = entry.Key, startFrame = frame, endFrame = frame + entry.Value - 1 });
-			frame += entry.Value;
+			foreach (string name in entry.Key.Split(' '))
+			{
+				sequences.Add(new GAFSequence { name = name, startFrame = frame, endFrame = frame + entry.Value - 1 });
+				frame += entry.Value;
+			}
 		}
 		return sequences;
 	}

@@ -57,6 +57,8 @@ public static partial class Scenes
 	{
 		AudioManager manager = Audio("correct_slot_sfx", "jewel_pickup_sfx", "box_opens_sfx", "feedback_incorrect_2@vox",
 			"return@vox", "complete_jewels_placed_group@vox", "box_opens_group@vox", "game_complete_group@vox");
+		// A sound effect plays at most intParam times at once, so each needs one.
+		manager.sceneAudio.ForEach(c => c.intParam = 1);
 		AudioGroup(manager, "tutorial_group", "tutorial_1", "tutorial_2", "tutorial_no_outlines|firstNoOutlines==true", "timeout_1a");
 		AudioGroup(manager, "return_first_no_outlines", "return_no_outlines_first|firstNoOutlines==true", "return_no_outlines|firstNoOutlines==false");
 		AudioGroup(manager, "timeout_group", "timeout_1a", "timeout_no_outlines|hasSlotsWithNoOutlines==true");

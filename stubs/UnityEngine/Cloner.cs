@@ -43,9 +43,20 @@ namespace UnityEngine
 			return (Object)map[original];
 		}
 
-		static GameObject CloneTree(GameObject source, Transform parent, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
+		// A nested prefab: a copy of the template placed inside another template, never part of the scene.
+		internal static GameObject CloneAsset(GameObject source, Transform parent)
 		{
-			var g = new GameObject(source.name) { tag = source.tag, layer = source.layer };
+			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+			var pairs = new List<KeyValuePair<Component, Component>>();
+			GameObject clone = CloneTree(source, parent, map, pairs, true);
+			foreach (var p in pairs)
+				CopyFields(p.Key, p.Value, typeof(Component), map);
+			return clone;
+		}
+
+		static GameObject CloneTree(GameObject source, Transform parent, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs, bool asset = false)
+		{
+			var g = new GameObject(source.name, asset) { tag = source.tag, layer = source.layer };
 			g.activeField = source.activeField;
 			Transform st = source.transform, t = g.transform;
 			t.localPosition = st.localPosition;
@@ -67,7 +78,7 @@ namespace UnityEngine
 				pairs.Add(new KeyValuePair<Component, Component>(c, nc));
 			}
 			foreach (Transform child in st.children)
-				CloneTree(child.gameObject, t, map, pairs);
+				CloneTree(child.gameObject, t, map, pairs, asset);
 			return g;
 		}
 

@@ -23,7 +23,7 @@ namespace UnityEngine
 
 		internal bool Live
 		{
-			get { return this != null && gameObject != null && enabled && gameObject.activeInHierarchy; }
+			get { return this != null && gameObject != null && enabled && gameObject.InScene; }
 		}
 
 		internal virtual Bounds WorldBounds()

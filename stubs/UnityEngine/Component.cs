@@ -105,7 +105,7 @@ namespace UnityEngine
 
 		public bool isActiveAndEnabled
 		{
-			get { return enabledField && go.activeInHierarchy; }
+			get { return enabledField && go.InScene; }
 		}
 	}
 }

@@ -12,12 +12,18 @@ namespace UnityEngine
 	public class WWW : IDisposable
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+		// An http(s) transfer reports done after this many frames, its progress rising over them, so a
+		// download shows its progress and can be cancelled the same way on every run.
+		const int TransferFrames = 30;
 		readonly Task<byte[]> task;
+		readonly int startFrame = Time.frameCount;
+		readonly bool remote;
 		string failure;
 		AssetBundle bundle;
 
 		public WWW(string url)
 		{
+			remote = url.StartsWith("http://") || url.StartsWith("https://");
 			task = Task.Run(() => Fetch(url));
 		}
 
@@ -63,6 +69,8 @@ namespace UnityEngine
 		{
 			get
 			{
+				if (remote && Time.frameCount - startFrame < TransferFrames)
+					return false;
 				task.Wait();
 				return true;
 			}
@@ -70,7 +78,7 @@ namespace UnityEngine
 
 		public float progress
 		{
-			get { return isDone ? 1f : 0f; }
+			get { return isDone ? 1f : (Time.frameCount - startFrame) / (float)TransferFrames; }
 		}
 
 		public string error

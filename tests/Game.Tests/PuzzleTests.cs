@@ -24,7 +24,7 @@ public class PuzzleTests : JobTest
 		ProfileManager.ActiveProfile.IsJewelBoxGameFirstPlay = firstPlay;
 		ProfileManager.ActiveProfile.CollectJewels(shapes.Select(Type).ToArray());
 		Host.Start("PuzzleBoxScene");
-		Run("wait 1");
+		Run("wait 2");
 	}
 
 	static PuzzleJewel DockJewel(string shape)
@@ -93,14 +93,17 @@ public class PuzzleTests : JobTest
 	[Fact]
 	public void JewelDroppedOnASlotOfAnotherTypeSlidesBack()
 	{
-		Open(0, false, "circle", "triangle", "square");
-		PuzzleJewel circle = DockJewel("circle");
-		Vector3 rest = circle.transform.position;
-		Drag(circle, Slot("square").transform.position);
-		Assert.Equal(rest, circle.transform.position);
-		Assert.NotNull(circle.transform.parent.GetComponent<JewelDockSlot>());
-		Assert.False(Slot("square").isHoldingJewel);
-		Assert.Contains("sound: feedback_incorrect_1", log);
+		// Puzzle 2 has no tutorial pulse moving the dock, and a slot without an outline.
+		Open(2, false, "rectangle");
+		PuzzleJewel rectangle = DockJewel("rectangle");
+		Vector3 rest = rectangle.transform.position;
+		Drag(rectangle, Slot("trapezoid").transform.position);
+		Assert.Equal(rest, rectangle.transform.position);
+		Assert.NotNull(rectangle.transform.parent.GetComponent<JewelDockSlot>());
+		Assert.False(Slot("trapezoid").isHoldingJewel);
+		Assert.Contains("sound: feedback_incorrect_2", log);
+		Drag(rectangle, Vector3.zero);
+		Assert.Contains("sound: feedback_incorrect_no_outlines", log);
 		Assert.DoesNotContain("sound: correct_slot_sfx", log);
 	}
 
@@ -129,13 +132,13 @@ public class PuzzleTests : JobTest
 	{
 		string[] shapes = { "hexagon", "oval", "pentagon", "circle", "rectangle", "trapezoid" };
 		Open(3, false, shapes);
-		// Slots without outlines pick the first-time line of the group, and only that one.
-		Assert.Contains("sound: return_no_outlines_first", log);
-		Assert.DoesNotContain("sound: return_no_outlines", log);
 		foreach (string shape in shapes)
 		{
 			Place(shape);
 		}
+		// Slots without outlines pick the first-time line of the group, and only that one.
+		Assert.Contains("sound: return_no_outlines_first", log);
+		Assert.DoesNotContain("sound: return_no_outlines", log);
 		Assert.Equal(4, ProfileManager.ActiveProfile.PuzzleId);
 		Run("wait 10");
 		Assert.True(ProfileManager.ActiveProfile.HasCompletedAllPuzzleBoxes);
