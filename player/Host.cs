@@ -60,7 +60,11 @@ public static class Host
 				Drag(string.Join(" ", words.Skip(1).Take(words.Length - 3)), Number(words, words.Length - 2, 0f), Number(words, words.Length - 1, 0f));
 				break;
 			case "key":
-				Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+				KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), rest, true);
+				if (key != KeyCode.Escape || !TouchScreenKeyboard.HostBack())
+				{
+					Input.QueueKey(key);
+				}
 				Frames(3);
 				break;
 			case "type":
@@ -166,7 +170,9 @@ public static class Host
 		TextMesh text = go.GetComponent<TextMesh>();
 		if (text != null && text.GetComponent<Renderer>() != null && text.GetComponent<Renderer>().enabled)
 		{
-			return "\"" + text.text + "\"";
+			// Unused letters of a fixed-length text hold '\0': they show nothing.
+			string shown = (text.text ?? "").Replace("\0", "");
+			return shown.Length > 0 ? "\"" + shown + "\"" : null;
 		}
 		tk2dBaseSprite tk = go.GetComponent<tk2dBaseSprite>();
 		if (tk != null)

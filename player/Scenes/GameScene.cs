@@ -117,7 +117,9 @@ public static partial class Scenes
 			"trace_pattern_press_sfx", "blockage_opens_sfx", "gem_stinger" });
 		clips.AddRange(Enumerable.Range(1, 5).Select(i => "coin_sfx_0" + i));
 		AudioManager manager = Audio(clips.ToArray());
-		manager.channels.AddRange(new[] { "Shimmer", "Shine", "sfx_loop" }.Select(n => new AudioChannelDef(n)));
+		manager.channels.AddRange(new[] { "Shimmer", "Shine", "sfx_loop", "music" }.Select(n => new AudioChannelDef(n)));
+		// Two music sources, so the end stinger sounds over the level's music.
+		manager.channels.Last().maxInstances = 2;
 		return new[] { "Shimmer", "Shine" }.Select(channel =>
 		{
 			GameObject go = Obj(channel + "01", manager.transform);

@@ -7,9 +7,8 @@ public static partial class Scenes
 	{
 		MainCamera();
 		Touch();
-		AudioManager audio = Audio("entry_group@vox", "delete_prompt@vox", "play_timeout@vox", "keyboard_prompt@vox", "done_prompt@vox",
+		Audio("entry_group@vox", "delete_prompt@vox", "play_timeout@vox", "keyboard_prompt@vox", "done_prompt@vox",
 			"delete_confirm@vox", "yes@vox", "no@vox", "profile_select_button_sfx");
-		audio.sceneAudio.ForEach(c => c.intParam = 1);
 		TitleMusic();
 
 		// The buttons wake before the controller, so its Awake hides Play and Delete after their enable animation starts.

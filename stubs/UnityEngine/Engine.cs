@@ -17,7 +17,6 @@ namespace UnityEngine
 		public static string PersistentDataPathOverride;
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
-		internal static readonly List<Invocation> invokes = new List<Invocation>();
 		static readonly List<Object> pendingDestroy = new List<Object>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<AsyncOperation> pendingLoadOps = new List<AsyncOperation>();
@@ -26,12 +25,6 @@ namespace UnityEngine
 		static string pendingScene;
 		static bool inFrame, inEndOfFrame, loading, flushing;
 
-		internal class Invocation
-		{
-			public MonoBehaviour target;
-			public string method;
-			public float time;
-		}
 
 		// Fresh engine state; everything is destroyed at once.
 		public static void Reset()
@@ -39,7 +32,6 @@ namespace UnityEngine
 			foreach (GameObject g in objects.Where(g => g.transform.parent == null).ToList())
 				DestroyNow(g);
 			objects.Clear();
-			invokes.Clear();
 			pendingDestroy.Clear();
 			coroutines.Clear();
 			pendingLoadOps.Clear();
@@ -65,7 +57,8 @@ namespace UnityEngine
 				Time.Advance(seconds);
 				Input.BeginFrame();
 				Guard(BeforeUpdate);
-				foreach (MonoBehaviour mb in LiveComponents().OfType<MonoBehaviour>())
+				// Start runs in the order the components woke, as in Unity.
+				foreach (MonoBehaviour mb in LiveComponents().OfType<MonoBehaviour>().OrderBy(m => m.wakeOrder).ToList())
 					if (mb.live && !mb.started && !mb.destroyed)
 					{
 						mb.started = true;
@@ -82,12 +75,6 @@ namespace UnityEngine
 						Guard(c.EngineUpdate);
 				Physics2D.StepFrame();
 				RunCoroutines();
-				foreach (Invocation i in invokes.Where(i => Time.time >= i.time).ToList())
-				{
-					invokes.Remove(i);
-					if (!i.target.destroyed)
-						Call(i.target, i.method, null, false);
-				}
 				foreach (MonoBehaviour mb in LiveComponents().OfType<MonoBehaviour>())
 					if (mb.live && mb.started && !mb.destroyed)
 						Call(mb, "LateUpdate", null, false);
@@ -229,6 +216,8 @@ namespace UnityEngine
 		}
 
 		// Awake once, then OnEnable, for a component that is (or has just become) active and enabled.
+		static long wakeCount;
+
 		internal static void Wake(Component c)
 		{
 			if (c.destroyed || !c.go.InScene || (loading && !c.awoken))
@@ -244,6 +233,8 @@ namespace UnityEngine
 			if (b != null && b.enabledField && !b.live && !c.destroyed && c.go.InScene)
 			{
 				b.live = true;
+				if (c is MonoBehaviour && ((MonoBehaviour)c).wakeOrder == 0)
+					((MonoBehaviour)c).wakeOrder = ++wakeCount;
 				if (c is MonoBehaviour)
 					Call(c, "OnEnable", null, false);
 			}

@@ -134,15 +134,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			foreach (GameObject g in Engine.Hierarchy(this).Where(g => g.activeInHierarchy).ToList())
-				any |= Engine.SendMessage(g, methodName, value);
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
 		public static GameObject CreatePrimitive(PrimitiveType type)
 		{
 			var go = new GameObject(type.ToString());

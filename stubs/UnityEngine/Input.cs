@@ -196,25 +196,15 @@ namespace UnityEngine
 			}
 		}
 
-		public static string HostText
+		// The device's Back while the keyboard is open closes it (cancelled) and reaches no script.
+		public static bool HostBack()
 		{
-			get { return open != null ? open.text : null; }
-			set
-			{
-				if (Current != null)
-				{
-					open.text = value;
-				}
-			}
-		}
-
-		public static void HostDone()
-		{
-			if (Current != null)
-			{
-				open.done = true;
-				open.active = false;
-			}
+			if (open == null || !open.active)
+				return false;
+			open.wasCanceled = true;
+			open.active = false;
+			Engine.Log("keyboard: cancelled");
+			return true;
 		}
 
 		public static void HostType(string text)
@@ -222,7 +212,8 @@ namespace UnityEngine
 			if (Current != null)
 			{
 				open.text = text;
-				HostDone();
+				open.done = true;
+				open.active = false;
 			}
 		}
 

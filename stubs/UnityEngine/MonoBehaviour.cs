@@ -6,6 +6,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool started;
+		internal long wakeOrder;
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -15,11 +16,6 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName)
 		{
 			return StartCoroutine((IEnumerator)Engine.Call(this, methodName, null, false));
-		}
-
-		public void Invoke(string methodName, float time)
-		{
-			Engine.invokes.Add(new Engine.Invocation { target = this, method = methodName, time = Time.time + time });
 		}
 	}
 }

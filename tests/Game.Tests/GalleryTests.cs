@@ -115,7 +115,9 @@ public class GalleryTests : JobTest
 		Assert.Equal(Won(3), Shown());
 		Near(Large.position, revealed.transform.position);
 		Assert.Null(GameObject.Find("HomeButton"));
-		Run("tap -", "wait 1");
+		// Touch is off: a tap on another won prize does not enlarge it.
+		Press(Prize(0));
+		Run("wait 1");
 		Assert.DoesNotContain("sound: select_prize_sfx", log);
 		Assert.DoesNotContain(log, l => l.StartsWith("sound: entry"));
 		Run("wait 1.1");
@@ -126,7 +128,9 @@ public class GalleryTests : JobTest
 		Near(Vector3.one, revealed.transform.localScale);
 		Assert.InRange(revealed.transform.position.x, -0.3f, 0.3f);
 		Assert.Equal("ss_galleryPillow_gold", revealed.pillowSprite.CurrentSprite.name);
-		System.Console.WriteLine("REVEALED " + revealed.transform.localPosition + " " + revealed.transform.position);
+		// Back on its pillow: in its slot's plane, bobbing down from the slot.
+		Assert.Equal(0f, revealed.transform.localPosition.z);
+		Assert.InRange(revealed.transform.localPosition.y, -1f, 0f);
 		Run("tap HomeButton", "wait 1");
 		Assert.Equal("HubScene", Scene);
 		Assert.DoesNotContain(log, l => l.StartsWith("[exception]"));

@@ -86,7 +86,7 @@ public class PuzzleTests : JobTest
 		Assert.Equal(PrizeOrder.GetPrizeSpriteName(0), GameObject.Find("Prize").GetComponent<tk2dSprite>().CurrentSprite.name);
 		Run("wait 6");
 		Assert.Equal("GalleryScene", Scene);
-		Assert.True(GallerySceneController.isPlacingRevealedPrize);
+		Assert.Contains("[log] Centre on prize with index: 0", log);
 		Assert.False(ProfileManager.ActiveProfile.HasCompletedAllPuzzleBoxes);
 	}
 
