@@ -50,10 +50,15 @@ public static partial class Scenes
 		Add<Camera>(cameraObject, "orthographic", true, "orthographicSize", 5.4f, "cullingMask", ~(1 << UILayer));
 		Add<GameCameraController>(cameraObject, "levelHeight", LevelSegment.levelSegmentHeight);
 		Add<GlowEffect.GlowEffect>(cameraObject).enabled = false;
+		// The sun keeps ahead of the camera (the player's shadow looks it up as "LightSource").
+		GameObject sun = Obj("LightSource", flight, 10f, 20f, 5f);
+		Add<SpriteRenderer>(sun, "sprite", Resources.Load<Sprite>("LevelGeneration/Art/sun"));
+		Add<SunPosition>(sun);
 		// The player character: flight, steering, animation (GAF clip, carpet, mouths), particles and shadow.
 		GameObject player = Obj("Player", flight, 2f, 12f);
 		Add<BoxCollider2D>(player, "size", new Vector2(2f, 1.5f));
-		GAFBakedMovieClip clip = Add<GAFBakedMovieClip>(Obj("ss_GRAND_MASTER_KEYPOSE_baked", player), "wrapMode", GAFWrapMode.Once, "sequences", Sequences(), "parts", Parts());
+		GAFBakedMovieClip clip = Add<GAFBakedMovieClip>(Obj("ss_GRAND_MASTER_KEYPOSE_baked", player), "wrapMode", GAFWrapMode.Once, "sequences", Sequences(), "parts", Parts(), "events", PetEvents());
+		Add<PetAudioEventHandler>(clip.gameObject);
 		Animator carpet = Add<Animator>(Obj("Carpet", player, 0f, -0.6f));
 		Mouth("flappyMouthShimmer", player, clip, "shimmer_mouth", voices[0]);
 		Mouth("flappyMouthShine", player, clip, "shine_mouth", voices[1]);
@@ -116,6 +121,7 @@ public static partial class Scenes
 		clips.AddRange(new[] { "boost_sfx", "impact_sfx_group", "common_button_sfx", "chest_opens_sfx", "trace_pattern_appears_sfx",
 			"trace_pattern_press_sfx", "blockage_opens_sfx", "gem_stinger" });
 		clips.AddRange(Enumerable.Range(1, 5).Select(i => "coin_sfx_0" + i));
+		clips.AddRange(PetEvents().Select(e => e.data[0]));
 		AudioManager manager = Audio(clips.ToArray());
 		manager.channels.AddRange(new[] { "Shimmer", "Shine", "sfx_loop", "music" }.Select(n => new AudioChannelDef(n)));
 		// Two music sources, so the end stinger sounds over the level's music.
@@ -130,8 +136,9 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The character clip's sequences, one after another at 30 frames a second: flight, pickups, collisions,
-	/// chests and each level's blockage.
+	/// The character clip's sequences at 30 frames a second: flight, pickups, collisions, chests and each level's
+	/// blockage. The pickups and collisions hold the frames of the pet sounds' events (PetEvents); the others
+	/// follow one another after them.
 	/// </summary>
 	static List<GAFSequence> Sequences()
 	{
@@ -142,17 +149,34 @@ public static partial class Scenes
 			{ "fly_down_transition fly_up_transition fly_slow_transition fly_fast_transition", 8 },
 			{ "collide_01 collide_02 return_to_carpet", 20 }
 		};
+		var starts = new Dictionary<string, uint> { { "collide_01", 131 }, { "collide_02", 151 }, { "collect_01", 361 }, { "collect_02", 616 }, { "collect_03", 671 }, { "collect_04", 1311 }, { "collect_05", 1341 } };
 		var sequences = new List<GAFSequence>();
-		uint frame = 1;
+		uint frame = 1371;
 		foreach (var entry in lengths)
 		{
 			foreach (string name in entry.Key.Split(' '))
 			{
-				sequences.Add(new GAFSequence { name = name, startFrame = frame, endFrame = frame + entry.Value - 1 });
-				frame += entry.Value;
+				uint start;
+				if (!starts.TryGetValue(name, out start))
+				{
+					start = frame;
+					frame += entry.Value;
+				}
+				sequences.Add(new GAFSequence { name = name, startFrame = start, endFrame = start + entry.Value - 1 });
 			}
 		}
 		return sequences;
+	}
+
+	/// <summary>
+	/// The clip's dispatch events at frames PetAudioEventHandler subscribes to, each naming its sound: the
+	/// two collisions and the five pickups.
+	/// </summary>
+	static List<GAFDispatchEvent> PetEvents()
+	{
+		var sounds = new Dictionary<uint, string> { { 140, "pet_timid" }, { 163, "pet_scared" }, { 373, "pet_combo_01" }, { 627, "pet_combo_02" },
+			{ 683, "pet_combo_03" }, { 1326, "pet_combo_04" }, { 1341, "pet_combo_05" } };
+		return sounds.Select(e => new GAFDispatchEvent { frame = e.Key, data = new List<string> { e.Value } }).ToList();
 	}
 
 	/// <summary>

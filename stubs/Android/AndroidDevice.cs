@@ -25,6 +25,12 @@ namespace UnityEngine
 		static readonly List<Reply> replies = new List<Reply>();
 		static Reply dialogue;
 
+		internal static void ResetState()
+		{
+			replies.Clear();
+			dialogue = null;
+		}
+
 		/// <summary>Host: answers the open confirmation dialogue (the player's `answer yes|no`); false when none is open.</summary>
 		public static bool AnswerDialogue(bool yes)
 		{

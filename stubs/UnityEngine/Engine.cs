@@ -46,6 +46,8 @@ namespace UnityEngine
 			PlayerPrefs.Reload();
 			Resources.Clear();
 			Input.ResetState();
+			tk2dSystem.CurrentPlatform = "";
+			AndroidDevice.ResetState();
 		}
 
 		// One frame of the given length.

@@ -14,7 +14,7 @@ namespace UnityEngine
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		// An http(s) transfer reports done after this many frames, its progress rising over them, so a
 		// download shows its progress and can be cancelled the same way on every run.
-		const int TransferFrames = 30;
+		const int TransferFrames = 120;
 		readonly Task<byte[]> task;
 		readonly int startFrame = Time.frameCount;
 		readonly bool remote;

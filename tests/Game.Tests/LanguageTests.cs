@@ -2,10 +2,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -16,70 +13,27 @@ using Xunit;
 public class LanguageTests : JobTest
 {
 	readonly string language = Environment.GetEnvironmentVariable("LC_ALL");
-	readonly int port;
-	TcpListener server;
-
 	public LanguageTests()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
 		Environment.SetEnvironmentVariable("LC_ALL", "en_US.UTF-8");
-		Environment.SetEnvironmentVariable("GAME_WWW_HOSTS", "downloads.example=127.0.0.1:" + port);
 	}
 
 	public override void Dispose()
 	{
-		StopServer();
 		Environment.SetEnvironmentVariable("LC_ALL", language);
-		Environment.SetEnvironmentVariable("GAME_WWW_HOSTS", null);
 		base.Dispose();
 	}
 
 	/// <summary>
-	/// The download server's stand-in: serves a folder's files on 127.0.0.1 until StopServer. A plain socket, as
-	/// HttpListener refuses requests whose Host header (the game's host, which the WWW stand-in keeps) is not its own.
+	/// The download server's stand-in serves a folder's files.
 	/// </summary>
 	void Serve(string folder)
 	{
-		server = new TcpListener(IPAddress.Loopback, port);
-		server.Start();
-		TcpListener listener = server;
-		Task.Run(() =>
+		Serve(path =>
 		{
-			while (true)
-			{
-				try
-				{
-					using (TcpClient client = listener.AcceptTcpClient())
-					using (NetworkStream stream = client.GetStream())
-					{
-						StreamReader reader = new StreamReader(stream);
-						string file = Path.Combine(folder, reader.ReadLine().Split(' ')[1].TrimStart('/'));
-						while (!string.IsNullOrEmpty(reader.ReadLine()))
-						{
-						}
-						byte[] body = File.Exists(file) ? File.ReadAllBytes(file) : new byte[0];
-						stream.Write(Encoding.ASCII.GetBytes((body.Length > 0 ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found") + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
-						stream.Write(body);
-					}
-				}
-				catch (Exception)
-				{
-					return;
-				}
-			}
+			string file = Path.Combine(folder, path.TrimStart('/'));
+			return File.Exists(file) ? File.ReadAllBytes(file) : null;
 		});
-	}
-
-	void StopServer()
-	{
-		if (server != null)
-		{
-			server.Stop();
-			server = null;
-		}
 	}
 
 	static string Served
@@ -95,7 +49,7 @@ public class LanguageTests : JobTest
 	void Choose(string code)
 	{
 		Host.Start("LanguageSelectScene");
-		Run("wait 1", "tap Language_" + code, "wait 1.5");
+		Run("wait 1", "tap Language_" + code, "wait 3");
 	}
 
 	[Fact]
@@ -145,8 +99,11 @@ public class LanguageTests : JobTest
 	[Fact]
 	public void J3_BackOnTheDownloadShowsTheListAgainAndBackOnTheListGoesToTheTitle()
 	{
-		Choose("de");
-		Run("key Escape", "wait 2.5");
+		Serve(Served);
+		Host.Start("LanguageSelectScene");
+		Run("wait 1", "tap Language_de", "wait 1.2", "key Escape", "wait 2.5");
+		Assert.Contains("[log] Download Cancelled", log);
+		Assert.False(Directory.EnumerateFiles(LocalisationManager.BundleCachePath).Any());
 		Assert.Null(GameObject.Find("DownloadModal"));
 		Assert.Equal(Vector3.forward, Controller.languageModal.transform.localPosition);
 		Assert.True(Controller.languageModal.isActive);

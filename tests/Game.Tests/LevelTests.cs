@@ -66,9 +66,12 @@ public class LevelTests : JobTest
 		Assert.Contains("level_start_group", Sounds("level_"));
 		// A path's coins sound higher one by one, and its last coin plays a collect animation.
 		Assert.Equal(new[] { "coin_sfx_01", "coin_sfx_02", "coin_sfx_03", "coin_sfx_04", "coin_sfx_05" }, Sounds("coin_sfx"));
-		Assert.StartsWith("collect_0", PlayerAnimController.Anim.currentSequence.name);
+		string collect = PlayerAnimController.Anim.currentSequence.name;
+		Assert.StartsWith("collect_0", collect);
 
 		Run("wait 0.6");
+		// The pet's sound for that animation plays at its event frame.
+		Assert.Equal(new[] { "pet_combo_" + collect.Substring(8) }, Sounds("pet_"));
 		Assert.Contains("boost_sfx", Sounds("boost"));
 		Assert.True(Player.Velocity.x > Player.initialMaxXVelocity * 1.5f);
 

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -15,16 +12,10 @@ using Xunit;
 /// </summary>
 public class PageTests : JobTest
 {
-	HttpListener server;
 	readonly List<string> requests = new List<string>();
 
 	public override void Dispose()
 	{
-		if (server != null)
-		{
-			server.Close();
-		}
-		Environment.SetEnvironmentVariable("GAME_WWW_HOSTS", null);
 		Environment.SetEnvironmentVariable("LC_ALL", null);
 		base.Dispose();
 	}
@@ -35,34 +26,15 @@ public class PageTests : JobTest
 	/// </summary>
 	void Serve(params string[] pages)
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		Environment.SetEnvironmentVariable("GAME_WWW_HOSTS", "downloads.example=127.0.0.1:" + port);
 		if (pages.Length == 0)
 		{
 			return;
 		}
-		server = new HttpListener();
-		server.Prefixes.Add("http://*:" + port + "/");
-		server.Start();
-		Task.Run(() =>
+		Serve(path =>
 		{
-			while (server.IsListening)
-			{
-				HttpListenerContext context;
-				try { context = server.GetContext(); } catch (Exception) { return; }
-				string name = context.Request.Url.AbsolutePath.Replace("/games/pages/", "");
-				lock (requests) { requests.Add(name); }
-				byte[] body = Encoding.UTF8.GetBytes("<html><head><title>" + name + " updated</title></head><body>new</body></html>");
-				context.Response.StatusCode = pages.Contains(name) ? 200 : 404;
-				if (pages.Contains(name))
-				{
-					context.Response.OutputStream.Write(body, 0, body.Length);
-				}
-				context.Response.Close();
-			}
+			string name = path.Replace("/games/pages/", "");
+			lock (requests) { requests.Add(name); }
+			return pages.Contains(name) ? Encoding.UTF8.GetBytes("<html><head><title>" + name + " updated</title></head><body>new</body></html>") : null;
 		});
 	}
 
@@ -72,7 +44,7 @@ public class PageTests : JobTest
 	static void OpenFromProfileScreen(string overlayButton)
 	{
 		Host.Start("TitleScene");
-		Run("wait 1", "tap PlayButton", "wait 2", "tap PrivacyButton", "wait 1", "tap " + overlayButton, "wait 1");
+		Run("wait 1", "tap PlayButton", "wait 2", "tap PrivacyButton", "wait 1", "tap " + overlayButton, "wait 3");
 	}
 
 	string Title
@@ -117,7 +89,7 @@ public class PageTests : JobTest
 		Environment.SetEnvironmentVariable("LC_ALL", deviceLocale);
 		Serve(fileName);
 		Host.Start("PrivacyScene");
-		Run("wait 1");
+		Run("wait 3");
 		Assert.Equal(new[] { fileName }, requests);
 		Assert.Contains(log, l => l.StartsWith("webview: loaded file://" + dataPath + "/" + fileName + " \""));
 	}
@@ -127,7 +99,7 @@ public class PageTests : JobTest
 	{
 		Serve();
 		Host.Start("PrivacyScene");
-		Run("wait 1");
+		Run("wait 3");
 		string bundled = Path.Combine(Application.streamingAssetsPath, "pp.htm");
 		Assert.Equal(File.ReadAllText(bundled), File.ReadAllText(Path.Combine(dataPath, "pp.htm")));
 		Assert.Contains("webview: loaded file://" + dataPath + "/pp.htm \"Privacy Policy\" " + new FileInfo(bundled).Length + " bytes", log);
@@ -135,7 +107,7 @@ public class PageTests : JobTest
 		// No bundled copy for this locale: the error page, not an empty page.
 		Environment.SetEnvironmentVariable("LC_ALL", "pt_BR.UTF-8");
 		Host.Start("PrivacyScene");
-		Run("wait 1");
+		Run("wait 3");
 		Assert.False(File.Exists(Path.Combine(dataPath, "pt_BR_PP.html")));
 		Assert.Equal("file:///android_asset/error.htm", UnityEngine.Object.FindObjectOfType<WebViewObject>().url);
 	}
