@@ -57,7 +57,9 @@ public class LocalisationManager
 		{	
 			// Reset the stored locale if the user has changed their main system language since launching the app
 			string storedSystemLang = PlayerPrefs.GetString("systemLang");
-			string currentSystemLang = LocalisationManager.supportedLanguageCodes[NativeBridge.CurrentSystemLanguage()];
+			// A device language without a locale of its own (French, Norwegian, ...) reads English.
+			Language systemLanguage = NativeBridge.CurrentSystemLanguage();
+			string currentSystemLang = LocalisationManager.supportedLanguageCodes[IsLanguageSupported(systemLanguage) ? systemLanguage : Language.English_US];
 			
 			if (storedSystemLang != currentSystemLang)
 			{
@@ -75,7 +77,7 @@ public class LocalisationManager
 					currentLocaleUpdated();
 			}
 
-			return PlayerPrefs.GetString ("locale", LocalisationManager.supportedLanguageCodes[NativeBridge.CurrentSystemLanguage()]);
+			return PlayerPrefs.GetString ("locale", currentSystemLang);
 		}
 
 		set

@@ -139,6 +139,9 @@ public class LanguageTests : JobTest
 		Environment.SetEnvironmentVariable("LC_ALL", "it_IT.UTF-8");
 		Assert.Equal("it", LocalisationManager.CurrentLocale);
 		Assert.Equal("it", PlayerPrefs.GetString("systemLang"));
+		// A device language the game has no locale for reads English.
+		Environment.SetEnvironmentVariable("LC_ALL", "fr_FR.UTF-8");
+		Assert.Equal("en", LocalisationManager.CurrentLocale);
 
 		LocalisationManager.OverrideLocale = "de";
 		Assert.Equal("de", LocalisationManager.CurrentLocale);
