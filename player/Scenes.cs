@@ -138,6 +138,34 @@ public static partial class Scenes
 	}
 
 	/// <summary>
+	/// A group: a container that plays its children in turn; a child "name|filter" is added as a clip
+	/// that plays only where the call's filter values pass it.
+	/// </summary>
+	public static void AudioGroup(AudioManager manager, string name, params string[] children)
+	{
+		AudioClipDef group = new AudioClipDef { name = name, channel = "vox", sequenceMode = AudioSequenceMode.Group };
+		manager.sceneAudio.Add(group);
+		foreach (string entry in children)
+		{
+			string[] parts = entry.Split('|');
+			group.children.Add(parts[0]);
+			if (manager.sceneAudio.Exists(c => c.name == parts[0]))
+			{
+				continue;
+			}
+			manager.sceneAudio.Add(new AudioClipDef { name = parts[0], channel = "vox", clip = Resources.Load<AudioClip>("Audio/" + parts[0]), filter = parts.Length > 1 ? parts[1] : null });
+		}
+	}
+
+	/// <summary>
+	/// A particle system that plays when the code asks.
+	/// </summary>
+	public static ParticleSystem Particles(string name, UnityEngine.Object parent = null, bool loop = false)
+	{
+		return Add<ParticleSystem>(Obj(name, parent), "playOnAwake", false, "loop", loop);
+	}
+
+	/// <summary>
 	/// A pressable object: a BoxCollider2D of the given size on the given layer.
 	/// </summary>
 	public static GameObject Button(string name, Transform parent, float x, float y, float width = 1f, float height = 1f)

@@ -63,11 +63,11 @@ public static partial class Scenes
 		Mouth("flappyMouthShimmer", player, clip, "shimmer_mouth", voices[0]);
 		Mouth("flappyMouthShine", player, clip, "shine_mouth", voices[1]);
 		GameObject particles = Obj("ParticleController", player);
-		Add<ParticleController>(particles, "bakedMovieClip", clip, "trailEmission", 20f, "carpetTrail", new[] { Burst("CarpetTrail", particles) },
-			"coinParticles", Burst("CoinParticles", particles), "boostCoinParticles", new[] { Burst("BoostParticles", particles) },
-			"collisionParticles", Burst("CollisionParticles", particles),
-			"shimmerParticles", Burst("ShimmerMagic", particles), "shineParticles", Burst("ShineMagic", particles),
-			"shimmerHover", Burst("ShimmerHover", particles), "shineHover", Burst("ShineHover", particles),
+		Add<ParticleController>(particles, "bakedMovieClip", clip, "trailEmission", 20f, "carpetTrail", new[] { Particles("CarpetTrail", particles, true) },
+			"coinParticles", Particles("CoinParticles", particles, true), "boostCoinParticles", new[] { Particles("BoostParticles", particles, true) },
+			"collisionParticles", Particles("CollisionParticles", particles, true),
+			"shimmerParticles", Particles("ShimmerMagic", particles, true), "shineParticles", Particles("ShineMagic", particles, true),
+			"shimmerHover", Particles("ShimmerHover", particles, true), "shineHover", Particles("ShineHover", particles, true),
 			"shimmerPartName", "shimmer_hand", "shinePartName", "shine_hand", "shimmerHoverPartName", "shimmer_hover", "shineHoverPartName", "shine_hover");
 		Add<Rigidbody2D>(player);
 		// Climbing and diving move the speed caps between these limits.
@@ -79,8 +79,8 @@ public static partial class Scenes
 
 		GameSceneJewelManager jewels = Add<GameSceneJewelManager>(Obj("JewelManager"), "jewelParticlePrefab", Resources.Load<GameObject>("LevelGeneration/OtherPrefabs/JewelParticles"),
 			"jewelConstantParticlePrefab", Resources.Load<GameObject>("LevelGeneration/OtherPrefabs/JewelSparkle"));
-		ParticleSystem reveal = Burst("PrizeRevealParticles", null);
-		ParticleSystem chestOpen = Burst("ChestOpenParticles", null);
+		ParticleSystem reveal = Particles("PrizeRevealParticles", null, true);
+		ParticleSystem chestOpen = Particles("ChestOpenParticles", null, true);
 		Add<TutorialManager>(Obj("TutorialManager"), "player", playerController, "swipeDistance", 10f, "requiredSwipeMoveDistance", 2f);
 
 		// The generator's fields are the level's data, as LevelSetupData finds it through LevelCollections.
@@ -200,11 +200,6 @@ public static partial class Scenes
 		Add<tk2dSprite>(mouth, "spriteName", "mouth_idle");
 		Add<tk2dSpriteAnimator>(mouth, "clips", new[] { new tk2dSpriteAnimationClip { name = "Idle", loop = true }, new tk2dSpriteAnimationClip { name = "LipFlap", length = 0.25f, loop = true } });
 		Add<LipFlapController>(mouth, "partName", part, "bakedMovieClip", clip, "characterAudioSource", voice);
-	}
-
-	static ParticleSystem Burst(string name, GameObject parent)
-	{
-		return Add<ParticleSystem>(parent == null ? Obj(name) : Obj(name, parent), "playOnAwake", false);
 	}
 
 	static GameObject UI(GameObject go)

@@ -19,7 +19,7 @@ public static partial class Scenes
 		Add<CircularMenuDisplayHandler>(ring, "touchController", touch, "menuSlots", slots, "menuOptionPrefabs", options, "maxSpeed", 360f, "dragForce", 20f);
 		Animation wiggle = Add<Animation>(menuHolder, "clip", new AnimationClip { name = "Wiggle", length = 0.5f }, "playAutomatically", false);
 		Add<ParticleSystem>(Obj("LevelSelectParticles", null, 0f, -1.5f, 1f), "playOnAwake", false, "loop", false);
-		ParticleSystem[] appear = Enumerable.Range(1, 3).Select(n => Add<ParticleSystem>(Obj("MenuAppearParticles" + n), "playOnAwake", false, "loop", false)).ToArray();
+		ParticleSystem[] appear = Enumerable.Range(1, 3).Select(n => Particles("MenuAppearParticles" + n)).ToArray();
 
 		GameObject gallery = Button("GalleryButton", null, 7.5f, 3.5f, 2f, 2f);
 		Add<SpriteRenderer>(gallery, "sprite", Resources.Load<Sprite>("Hub/gallery_button"));
@@ -37,6 +37,6 @@ public static partial class Scenes
 	{
 		AudioManager manager = Audio("music", "entry@vox", "gallery_timeout@vox", "pick_level_timeout@vox", "palace@vox", "market@vox", "beach@vox", "stargarden@vox",
 			"selected_1@vox", "selected_2@vox", "selected_3@vox", "level_select_button_sfx");
-		manager.sceneAudio.Add(new AudioClipDef { name = "timeout", channel = "vox", sequenceMode = AudioSequenceMode.Group, children = { "gallery_timeout", "pick_level_timeout" } });
+		AudioGroup(manager, "timeout", "gallery_timeout", "pick_level_timeout");
 	}
 }

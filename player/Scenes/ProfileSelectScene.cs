@@ -37,7 +37,7 @@ public static partial class Scenes
 
 		GameObject inputPosition = Obj("TextInputPosition", null, 0f, 1.5f);
 		inputPosition.transform.localScale = new Vector3(1.3f, 1.3f, 1f);
-		ParticleSystem particles = Add<ParticleSystem>(Obj("SelectedParticles"), "playOnAwake", false);
+		ParticleSystem particles = Particles("SelectedParticles", null, true);
 
 		GameObject controller = Obj("ProfileSelectSceneController");
 		foreach (GameObject group in new[] { ui, overlay })

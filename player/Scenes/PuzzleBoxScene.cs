@@ -44,11 +44,6 @@ public static partial class Scenes
 			"prizeSprite", prize, "ui", ui, "revealParticles", Particles("RevealParticles", null), "transitionParticles", Particles("TransitionParticles", null));
 	}
 
-	static ParticleSystem Particles(string name, Transform parent)
-	{
-		return Add<ParticleSystem>(Obj(name, parent), "playOnAwake", false, "loop", false);
-	}
-
 	/// <summary>
 	/// The clips the scene's code plays; groups play their children in order, those with a
 	/// "|filter" only where the call's filter values pass it.
@@ -57,28 +52,10 @@ public static partial class Scenes
 	{
 		AudioManager manager = Audio("correct_slot_sfx", "jewel_pickup_sfx", "box_opens_sfx", "feedback_incorrect_2@vox",
 			"return@vox", "complete_jewels_placed_group@vox", "box_opens_group@vox", "game_complete_group@vox");
-		// A sound effect plays at most intParam times at once, so each needs one.
-		manager.sceneAudio.ForEach(c => c.intParam = 1);
 		AudioGroup(manager, "tutorial_group", "tutorial_1", "tutorial_2", "tutorial_no_outlines|firstNoOutlines==true", "timeout_1a");
 		AudioGroup(manager, "return_first_no_outlines", "return_no_outlines_first|firstNoOutlines==true", "return_no_outlines|firstNoOutlines==false");
 		AudioGroup(manager, "timeout_group", "timeout_1a", "timeout_no_outlines|hasSlotsWithNoOutlines==true");
 		AudioGroup(manager, "tutorial_complete_group", "tutorial_complete", "timeout_1a");
 		AudioGroup(manager, "feedback_incorrect_group", "feedback_incorrect_1|hasSlotsWithNoOutlines==false", "feedback_incorrect_no_outlines|hasSlotsWithNoOutlines==true");
-	}
-
-	static void AudioGroup(AudioManager manager, string name, params string[] children)
-	{
-		AudioClipDef group = new AudioClipDef { name = name, channel = "vox", sequenceMode = AudioSequenceMode.Group };
-		manager.sceneAudio.Add(group);
-		foreach (string entry in children)
-		{
-			string[] parts = entry.Split('|');
-			group.children.Add(parts[0]);
-			if (manager.sceneAudio.Exists(c => c.name == parts[0]))
-			{
-				continue;
-			}
-			manager.sceneAudio.Add(new AudioClipDef { name = parts[0], channel = "vox", clip = Resources.Load<AudioClip>("Audio/" + parts[0]), filter = parts.Length > 1 ? parts[1] : null });
-		}
 	}
 }
