@@ -11,10 +11,6 @@ public class EventTests : JobTest
 {
 	static void NewProfile()
 	{
-		// A GameData left by an earlier test closes the connection when it is finalised: let that happen first.
-		GC.Collect();
-		GC.WaitForPendingFinalizers();
-		GameData.ClearGameData();
 		ProfileManager.CreateNewProfile(0, "Ann");
 	}
 

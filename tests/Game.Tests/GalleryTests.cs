@@ -9,7 +9,6 @@ public class GalleryTests : JobTest
 {
 	static void Open(int puzzleId, bool firstPlay = false, bool allComplete = false)
 	{
-		GameData.ClearGameData();
 		ProfileManager.CreateNewProfile(0, "Ann");
 		ProfileManager.ActiveProfile.PuzzleId = puzzleId;
 		ProfileManager.ActiveProfile.IsPrizeGalleryFirstPlay = firstPlay;

@@ -14,7 +14,6 @@ public class LevelTests : JobTest
 	/// </summary>
 	static void Fly(bool firstFlight, int puzzleId = 0, string scene = "PalaceScene")
 	{
-		GameData.ClearGameData();
 		ProfileManager.CreateNewProfile(0, "Ann");
 		ProfileManager.ActiveProfile.IsFlyingGameFirstPlay = firstFlight;
 		ProfileManager.ActiveProfile.PuzzleId = puzzleId;

@@ -18,7 +18,6 @@ public class PuzzleTests : JobTest
 	/// </summary>
 	static void Open(int puzzleId, bool firstPlay, params string[] shapes)
 	{
-		GameData.ClearGameData();
 		ProfileManager.CreateNewProfile(0, "Ann");
 		ProfileManager.ActiveProfile.PuzzleId = puzzleId;
 		ProfileManager.ActiveProfile.IsJewelBoxGameFirstPlay = firstPlay;
