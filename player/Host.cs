@@ -104,6 +104,14 @@ public static class Host
 			}
 			start = ScreenPoint(target);
 		}
+		Drag(start, dx, dy);
+	}
+
+	/// <summary>
+	/// Touches the screen point and moves the finger by dx, dy screen pixels over ten frames.
+	/// </summary>
+	public static void Drag(Vector3 start, float dx, float dy)
+	{
 		int steps = (dx == 0f && dy == 0f) ? 0 : 10;
 		Vector2 step = new Vector2(dx / Mathf.Max(steps, 1), dy / Mathf.Max(steps, 1));
 		Input.QueueFrame(Finger(start, Vector2.zero, TouchPhase.Began));

@@ -4,14 +4,4 @@
 /// </summary>
 public interface ITouchable
 {
-	bool CanReceiveTouch { get; set; }
-
-	void OnTouchBegin(TouchData touch);
-	void OnTouchEnd(TouchData touch);
-	void OnTouchCancelled(TouchData touch);
-	void OnTouchMove(TouchData touch);
-	void OnTouchStationary(TouchData touch);
-	void OnTouchMoveOutside(TouchData touch);
-	void OnTouchDisabled();
-	void OnTouchEnabled();
 }

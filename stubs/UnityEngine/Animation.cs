@@ -64,13 +64,6 @@ namespace UnityEngine
 			return s == null ? null : s.clip;
 		}
 
-		public void AddClip(AnimationClip added, string newName)
-		{
-			AnimationClip named = added.name == newName ? added : new AnimationClip { name = newName, length = added.length, frameRate = added.frameRate };
-			m_Animations = m_Animations.Concat(new[] { named }).ToArray();
-			states = null;
-		}
-
 		public bool isPlaying
 		{
 			get { return States.Any(s => s.enabled); }

@@ -20,8 +20,19 @@ namespace UnityEngine
 
 		public static string loadedLevelName { get; internal set; } = "";
 
-		// Settable by the host to test offline behaviour.
-		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		// The device's network: GAME_DEVICE_NETWORK wifi (the default), mobile or none.
+		public static NetworkReachability internetReachability
+		{
+			get
+			{
+				switch ((Environment.GetEnvironmentVariable("GAME_DEVICE_NETWORK") ?? "wifi").ToLowerInvariant())
+				{
+					case "mobile": return NetworkReachability.ReachableViaCarrierDataNetwork;
+					case "none": return NetworkReachability.NotReachable;
+					default: return NetworkReachability.ReachableViaLocalAreaNetwork;
+				}
+			}
+		}
 
 		public static int targetFrameRate = -1;
 

@@ -17,7 +17,6 @@ namespace UnityEngine
 		public float depth;
 		public int cullingMask = -1;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
 		public Camera()
 		{
@@ -117,11 +116,6 @@ namespace UnityEngine
 		{
 			Vector3 origin = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
 			return new Ray(origin, orthographic ? transform.forward : origin - transform.position);
-		}
-
-		public Ray ViewportPointToRay(Vector3 position)
-		{
-			return ScreenPointToRay(ViewportToScreenPoint(position));
 		}
 	}
 

@@ -41,7 +41,6 @@ namespace UnityEngine
 			QuitRequested = false;
 			Time.Reset();
 			Application.loadedLevelName = "";
-			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			Screen.Reset();
 			PlayerPrefs.Reload();
 			Resources.Clear();

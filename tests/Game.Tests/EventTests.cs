@@ -4,38 +4,20 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J16-J18: the chest, the blockage and the end of a level, played in a level scene with a profile made
-/// through ProfileManager; each event prefab is placed in a segment ahead of the flying player.
+/// J16-J18: the chest, the blockage and the end of a level, reached by flying the generated level of a
+/// profile made through ProfileManager.
 /// </summary>
 public class EventTests : JobTest
 {
-	static void NewProfile()
+	/// <summary>
+	/// A new profile on its first flight or past it, then the level scene.
+	/// </summary>
+	static void Play(string scene, bool firstFlight = false)
 	{
 		ProfileManager.CreateNewProfile(0, "Ann");
-	}
-
-	/// <summary>
-	/// A new profile past its first flight, then the level scene.
-	/// </summary>
-	static void Play(string scene)
-	{
-		NewProfile();
-		ProfileManager.ActiveProfile.IsFlyingGameFirstPlay = false;
+		ProfileManager.ActiveProfile.IsFlyingGameFirstPlay = firstFlight;
 		Host.Start(scene);
 		Run("wait 1");
-	}
-
-	/// <summary>
-	/// The event prefab placed in a segment ahead of the player, at the player's height.
-	/// </summary>
-	static GameObject Place(string path, float ahead)
-	{
-		Vector3 player = GameObject.Find("Player").transform.position;
-		GameObject segment = new GameObject("Segment");
-		segment.transform.position = new Vector3(player.x + ahead, 0f, 0f);
-		GameObject placed = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path), new Vector3(player.x + ahead, player.y, 0f), Quaternion.identity);
-		placed.transform.parent = segment.transform;
-		return placed;
 	}
 
 	/// <summary>
@@ -99,15 +81,19 @@ public class EventTests : JobTest
 
 	GestureShape ReachChest()
 	{
-		chest = Place("LevelGeneration/Events/Chest", 20f);
 		Assert.True(WaitFor(() => Find<GestureShape>() != null));
-		Assert.Equal("treasure_music", log.Last(l => l.Contains("music")).Substring(7));
-		Assert.True(Camera.main.orthographicSize < 4f);
-		Transform player = GameObject.Find("Player").transform;
-		float landed = player.position.x;
-		Run("wait 0.5");
-		Assert.Equal(landed, player.position.x);
+		float x = GameObject.Find("Player").transform.position.x;
+		chest = UnityEngine.Object.FindObjectsOfType<ChestEvent>().OrderBy(c => Mathf.Abs(c.transform.position.x - x)).First().gameObject;
 		return Find<GestureShape>();
+	}
+
+	/// <summary>
+	/// Opens the chest ahead, then steers up over the next segment's pillar once the jewel is in.
+	/// </summary>
+	void PassChest()
+	{
+		Trace(ReachChest());
+		Run("wait 3", "drag Player 0 600");
 	}
 
 	[Fact]
@@ -115,6 +101,12 @@ public class EventTests : JobTest
 	{
 		Play("PalaceScene");
 		GestureShape shape = ReachChest();
+		Assert.Equal("treasure_music", log.Last(l => l.Contains("music")).Substring(7));
+		Assert.True(Camera.main.orthographicSize < 4f);
+		Transform player = GameObject.Find("Player").transform;
+		float landed = player.position.x;
+		Run("wait 0.5");
+		Assert.Equal(landed, player.position.x);
 		Vector3 centre = Camera.main.WorldToScreenPoint(shape.transform.position);
 		Assert.Equal(960f, centre.x, 0);
 		Assert.Equal(540f, centre.y, 0);
@@ -169,7 +161,7 @@ public class EventTests : JobTest
 	public void J17_TappingEveryObstacleClearsTheBlockage()
 	{
 		Play("BeachScene");
-		Place("LevelGeneration/Events/BeachBlockage", 20f);
+		PassChest();
 		Assert.True(WaitFor(() => Heard("blockage_beach_instruction")));
 		Assert.True(Heard("blockage_group"));
 		Assert.NotNull(GameObject.Find("Interior"));
@@ -192,7 +184,7 @@ public class EventTests : JobTest
 	public void J17_SwipingTheDoorUpClearsTheBlockage()
 	{
 		Play("PalaceScene");
-		Place("LevelGeneration/Events/PalaceBlockage", 20f);
+		PassChest();
 		Assert.True(WaitFor(() => Heard("blockage_palace_instruction")));
 		Transform door = GameObject.Find("Door").transform;
 		float closed = door.position.y;
@@ -212,13 +204,13 @@ public class EventTests : JobTest
 	public void J17_ABlockageMetASecondTimeKeepsItsInstructionForTheTimeout()
 	{
 		Play("PalaceScene");
-		Place("LevelGeneration/Events/PalaceBlockage", 20f);
+		PassChest();
 		Assert.True(WaitFor(() => Heard("blockage_palace_instruction")));
 		ProfileManager.LoadProfileData(0);
 		log.Clear();
 		Host.Start("PalaceScene");
 		Run("wait 1");
-		Place("LevelGeneration/Events/PalaceBlockage", 20f);
+		PassChest();
 		Assert.True(WaitFor(() => AudioManager.IsUsingTemporaryTimeoutTrigger()));
 		Run("wait 1");
 		Assert.Equal("blockage_palace_instruction", AudioManager.GetTimeoutTrigger().timeoutAudioID);
@@ -226,18 +218,30 @@ public class EventTests : JobTest
 		Assert.False(ProfileManager.ActiveProfile.GetBlockageFirstTime("palace"));
 	}
 
-	[Fact]
-	public void J18_TheEndOfTheLevelSavesTheJewelsAndShowsTheResults()
+	/// <summary>
+	/// Flies the Palace level to its end: the chest, the door blockage and the last chest.
+	/// </summary>
+	void FlyToTheEnd(bool firstFlight)
 	{
-		Play("PalaceScene");
-		Trace(ReachChest());
-		Assert.True(WaitFor(() => Heard("gem_stinger"), 10f));
-		JewelType won = Find<GameSceneJewelManager>().collectedJewels.Single();
-		// As if this were the profile's first flight (the tutorial level is the level issue's).
-		ProfileManager.ActiveProfile.IsFlyingGameFirstPlay = true;
-		Place("LevelGeneration/Events/End", 15f);
-		Assert.True(WaitFor(() => GameObject.Find("EndOfLevelOverlay") != null));
-		Assert.Equal(new[] { won }, ProfileManager.ActiveProfile.GetCollectedJewels());
+		Play("PalaceScene", firstFlight);
+		if (firstFlight)
+		{
+			Run("drag Player 0 300");
+		}
+		PassChest();
+		Assert.True(WaitFor(() => Heard("blockage_palace_instruction")));
+		Run("drag Door 0 700", "wait 3", "drag Player 0 600");
+		PassChest();
+		Assert.True(WaitFor(() => GameObject.Find("EndOfLevelOverlay") != null, 40f));
+	}
+
+	[Fact]
+	public void J18_TheEndOfTheFirstFlightSavesTheJewelsAndShowsTheResults()
+	{
+		FlyToTheEnd(firstFlight: true);
+		JewelType[] won = Find<GameSceneJewelManager>().collectedJewels.ToArray();
+		Assert.Equal(2, won.Length);
+		Assert.Equal(won, ProfileManager.ActiveProfile.GetCollectedJewels());
 		Assert.Equal(UserProfile.jewelLimit, GameData.DB.Table<CollectedJewelItem>().Count());
 		Assert.False(ProfileManager.ActiveProfile.IsFlyingGameFirstPlay);
 		Assert.Contains(log, l => l.Contains("Level Completion"));
@@ -249,9 +253,7 @@ public class EventTests : JobTest
 	[Fact]
 	public void J18_BackOnTheResultsQuitsToTheHubAndPauseIsBlocked()
 	{
-		Play("PalaceScene");
-		Place("LevelGeneration/Events/End", 15f);
-		Assert.True(WaitFor(() => GameObject.Find("EndOfLevelOverlay") != null));
+		FlyToTheEnd(firstFlight: false);
 		Run("tap PauseButton");
 		Assert.Null(GameObject.Find("PauseMenu"));
 		Assert.Equal(1f, Time.timeScale);
@@ -262,7 +264,7 @@ public class EventTests : JobTest
 	[Fact]
 	public void J18_JewelsSavedTwiceKeepEveryRowAndTheSixRowPadding()
 	{
-		NewProfile();
+		ProfileManager.CreateNewProfile(0, "Ann");
 		JewelType[] jewels = PuzzleJewelHelper.GetJewelCollection().jewels;
 		ProfileManager.ActiveProfile.CollectJewels(new[] { jewels[0], jewels[1] });
 		ProfileManager.ActiveProfile.CollectJewels(new[] { jewels[2], jewels[1], jewels[3] });

@@ -37,24 +37,11 @@ public class GalleryTests : JobTest
 	}
 
 	/// <summary>
-	/// A finger down on the object, moved dx screen pixels in ten steps (none for a tap), and lifted.
+	/// A finger down on the object, moved dx screen pixels (none for a tap), and lifted.
 	/// </summary>
 	static void Press(Component target, float dx = 0f)
 	{
-		Vector2 from = Host.ScreenPoint(target.gameObject);
-		int steps = dx == 0f ? 0 : 10;
-		Input.QueueFrame(Finger(from, TouchPhase.Began));
-		for (int i = 1; i <= steps; i++)
-		{
-			Input.QueueFrame(Finger(from + new Vector2(dx * i / steps, 0f), TouchPhase.Moved));
-		}
-		Input.QueueFrame(Finger(from + new Vector2(dx, 0f), TouchPhase.Ended));
-		Host.Frames(steps + 3);
-	}
-
-	static Touch Finger(Vector2 position, TouchPhase phase)
-	{
-		return new Touch { position = position, phase = phase, tapCount = 1 };
+		Host.Drag(Host.ScreenPoint(target.gameObject), dx, 0f);
 	}
 
 	static Transform Large
@@ -103,12 +90,18 @@ public class GalleryTests : JobTest
 		Run("key Escape");
 		Assert.Equal("HubScene", Scene);
 
-		// The puzzle box has just solved puzzle 2: it asks for the reveal of prize 2, whose option is right of centre.
-		GallerySceneController.isPlacingRevealedPrize = true;
-		GallerySceneController.revealPrizeIndex = 2;
-		ProfileManager.ActiveProfile.PuzzleId = 3;
+		// The puzzle box solves puzzle 2 and asks for the reveal of prize 2, whose option is right of centre.
+		string[] shapes = { "rectangle", "square", "square", "trapezoid", "triangle" };
+		PuzzleTests.Open(2, false, shapes);
+		foreach (string shape in shapes)
+		{
+			PuzzleTests.Place(shape);
+		}
+		for (int i = 0; i < 900 && Scene != "GalleryScene"; i++)
+		{
+			Host.Frames(1);
+		}
 		log.Clear();
-		Host.Start("GalleryScene");
 		Host.Frames(2);
 		PrizeGalleryMenuOption revealed = Prize(2);
 		Assert.Equal(Won(3), Shown());
@@ -190,18 +183,5 @@ public class GalleryTests : JobTest
 		Assert.Equal(1, log.Count(l => l == "sound: select_prize_sfx"));
 		Assert.DoesNotContain("sound: dismiss_prize_sfx", log);
 		Near(Large.position, first.transform.position);
-	}
-
-	[Fact]
-	public void OnlyTheFirstVisitPlaysTheFirstEntryAndItIsSaved()
-	{
-		Open(1, firstPlay: true);
-		Assert.Contains("sound: entry_first_play", log);
-		Assert.False(UserProfile.GetProfileData(0).IsPrizeGalleryFirstPlay);
-		log.Clear();
-		Host.Start("GalleryScene");
-		Host.Frames(2);
-		Assert.DoesNotContain("sound: entry_first_play", log);
-		Assert.Contains("sound: entry_group", log);
 	}
 }

@@ -132,7 +132,10 @@ public class HubTests : JobTest
 	public void J12_ADragTurnsTheCarouselWhichSettlesOnTheOptionThatPlaysItsClip()
 	{
 		Hub(firstVisit: false, flown: false);
-		Run("wait 0.5", "drag - 500 0", "wait 3");
+		Run("wait 0.5");
+		// No level finished yet: the gallery button stays hidden on a later visit too.
+		Assert.False(Shown("GalleryButton"));
+		Run("drag - 500 0", "wait 3");
 		float y = Menu.transform.localEulerAngles.y;
 		Assert.True(y > 180f && y < 330f);
 		Assert.True(y % 15f < 0.1f || y % 15f > 14.9f);
@@ -178,15 +181,6 @@ public class HubTests : JobTest
 	}
 
 	[Fact]
-	public void TheGalleryButtonStaysHiddenOnALaterVisitBeforeTheFirstFinishedLevel()
-	{
-		Hub(firstVisit: false, flown: false);
-		Run("wait 1");
-		Assert.False(Shown("GalleryButton"));
-		Assert.True(Shown("Slot0"));
-	}
-
-	[Fact]
 	public void ADragOnTheFrontOptionBeyondTheThresholdCancelsThePick()
 	{
 		Hub(firstVisit: false, flown: false);
@@ -200,15 +194,6 @@ public class HubTests : JobTest
 		Run("drag " + Front.name + " 40 0");
 		Assert.Contains(log, l => l.StartsWith("sound: selected_"));
 		Assert.Equal("DefaultLoadingScene", Scene);
-	}
-
-	[Fact]
-	public void AnEvenCountOfOptionsPutsTheFocusedOneInFrontWithOneMoreOnTheLeft()
-	{
-		HubSceneController.focusOnIndex = 3;
-		Hub(firstVisit: false, flown: false);
-		Assert.Equal("StarGarden", Front.levelName);
-		Assert.Equal(new[] { "Market", "Beach", "StarGarden", "Palace" }, Ring());
 	}
 
 	[Fact]

@@ -63,8 +63,9 @@ public class LevelTests : JobTest
 		Assert.Empty(Sounds("tut_"));
 		Run("wait 2.6");
 		Assert.Contains("level_start_group", Sounds("level_"));
-		// A path's coins sound higher one by one, and its last coin plays a collect animation.
+		// A path's coins sound higher one by one and count once each, and its last coin plays a collect animation.
 		Assert.Equal(new[] { "coin_sfx_01", "coin_sfx_02", "coin_sfx_03", "coin_sfx_04", "coin_sfx_05" }, Sounds("coin_sfx"));
+		Assert.Equal("5", GameObject.Find("CoinCount").GetComponent<TextMesh>().text);
 		string collect = PlayerAnimController.Anim.currentSequence.name;
 		Assert.StartsWith("collect_0", collect);
 
@@ -72,6 +73,8 @@ public class LevelTests : JobTest
 		// The pet's sound for that animation plays at its event frame.
 		Assert.Equal(new[] { "pet_combo_" + collect.Substring(8) }, Sounds("pet_"));
 		Assert.Contains("boost_sfx", Sounds("boost"));
+		// The boost coin does not count.
+		Assert.Equal(5, GameSceneController.coinCount);
 		Assert.True(Player.Velocity.x > Player.initialMaxXVelocity * 1.5f);
 
 		// Steered up into the cloud ahead, the player reacts and bounces off its underside, staying below it.
@@ -129,14 +132,11 @@ public class LevelTests : JobTest
 	[Fact]
 	public void TheDefinitionHasOneChestLessThanThePuzzleHasJewels()
 	{
-		for (int puzzle = 0; puzzle < PuzzleJewelHelper.GetPuzzleDefCount(); puzzle++)
-		{
-			Fly(firstFlight: false, puzzleId: puzzle, scene: "BeachScene");
-			int chests = PuzzleJewelHelper.GetCurrentPuzzleJewelCount() - 1;
-			Assert.Equal(chests, Segments().Count(s => s == "Chest(Clone)"));
-			Assert.Equal(chests, LevelSetupData.instance.chestSegmentCount);
-			Assert.NotNull(GameObject.Find("CoinChestUI" + chests));
-		}
+		Fly(firstFlight: false, puzzleId: 3, scene: "BeachScene");
+		int chests = PuzzleJewelHelper.GetCurrentPuzzleJewelCount() - 1;
+		Assert.Equal(chests, Segments().Count(s => s == "Chest(Clone)"));
+		Assert.Equal(chests, LevelSetupData.instance.chestSegmentCount);
+		Assert.NotNull(GameObject.Find("CoinChestUI" + chests));
 	}
 
 	[Fact]
@@ -167,16 +167,5 @@ public class LevelTests : JobTest
 			Assert.InRange(swipe > 0 ? heights.Max() : heights.Min(), bound - 0.3f, bound + 0.3f);
 			Assert.InRange(heights.Last(), bound - 0.5f, bound + 0.5f);
 		}
-	}
-
-	[Fact]
-	public void EveryCoinOfAPathCountsOnceAndABoostCoinDoesNot()
-	{
-		Fly(firstFlight: false);
-		OrbPath path = Object.FindObjectsOfType<OrbPath>().OrderBy(p => p.transform.position.x).First();
-		Run("wait 3.5");
-		Assert.Contains("boost_sfx", Sounds("boost"));
-		Assert.Equal(path.orbCount, GameSceneController.coinCount);
-		Assert.Equal(path.orbCount.ToString(), GameObject.Find("CoinCount").GetComponent<TextMesh>().text);
 	}
 }

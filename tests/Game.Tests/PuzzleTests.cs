@@ -16,7 +16,7 @@ public class PuzzleTests : JobTest
 	/// <summary>
 	/// A profile on the given puzzle holding the given jewels, then the scene opened on it.
 	/// </summary>
-	static void Open(int puzzleId, bool firstPlay, params string[] shapes)
+	internal static void Open(int puzzleId, bool firstPlay, params string[] shapes)
 	{
 		ProfileManager.CreateNewProfile(0, "Ann");
 		ProfileManager.ActiveProfile.PuzzleId = puzzleId;
@@ -41,28 +41,13 @@ public class PuzzleTests : JobTest
 	/// </summary>
 	static void Drag(PuzzleJewel jewel, Vector3 world)
 	{
-		Vector2 from = Host.ScreenPoint(jewel.gameObject);
-		Vector2 to = Camera.main.WorldToScreenPoint(world);
-		Input.QueueFrame(Finger(from, TouchPhase.Began));
-		for (int i = 1; i <= 10; i++)
-		{
-			Input.QueueFrame(Finger(Vector2.Lerp(from, to, i / 10f), TouchPhase.Moved));
-		}
-		Input.QueueFrame(Finger(to, TouchPhase.Ended));
-		Host.Frames(13);
+		Vector3 from = Host.ScreenPoint(jewel.gameObject);
+		Vector3 to = Camera.main.WorldToScreenPoint(world);
+		Host.Drag(from, to.x - from.x, to.y - from.y);
 		Run("wait 1");
 	}
 
-	static Touch Finger(Vector2 position, TouchPhase phase)
-	{
-		Touch touch = new Touch();
-		touch.position = position;
-		touch.phase = phase;
-		touch.tapCount = 1;
-		return touch;
-	}
-
-	static void Place(string shape)
+	internal static void Place(string shape)
 	{
 		Drag(DockJewel(shape), Slot(shape).transform.position);
 	}

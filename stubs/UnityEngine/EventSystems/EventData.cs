@@ -45,9 +45,7 @@ namespace UnityEngine.EventSystems
 		public GameObject gameObject { get; set; }
 		public float distance;
 		public float depth;
-		public Vector3 worldPosition;
 		public Vector2 screenPosition;
-		public bool isValid { get { return gameObject != null; } }
 	}
 
 	public abstract class AbstractEventData

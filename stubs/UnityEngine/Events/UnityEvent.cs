@@ -48,12 +48,6 @@ namespace UnityEngine.Events
 			(listeners ?? (listeners = new List<UnityAction>())).Add(call);
 		}
 
-		public void RemoveListener(UnityAction call)
-		{
-			if (listeners != null)
-				listeners.Remove(call);
-		}
-
 		// Data-set listeners first, then those added in code, as in Unity.
 		public void Invoke()
 		{
