@@ -1,4 +1,5 @@
-// Stand-in for the web view plug-in (WebViewObject): keeps margins and visibility; a file:// page is read and its title and size printed.
+// Stand-in for the web view plug-in (WebViewObject): keeps margins and visibility; a file:// page is read and its title and size printed
+// (file:///android_asset/ is the app's assets, StreamingAssets, as on the device).
 using System.IO;
 using System.Net;
 using System.Text.RegularExpressions;
@@ -30,6 +31,7 @@ public class WebViewObject : MonoBehaviour
 	{
 		url = address;
 		string path = address.StartsWith("file://") ? WebUtility.UrlDecode(address.Substring(7).Replace("+", "%2B")) : null;
+		path = path != null && path.StartsWith("/android_asset/") ? Application.streamingAssetsPath + path.Substring(14) : path;
 		if (path == null || !path.StartsWith("/"))
 		{
 			Engine.Log("webview: error loading " + address + ": not a local file address");

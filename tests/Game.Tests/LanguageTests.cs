@@ -69,17 +69,18 @@ public class LanguageTests : JobTest
 	public void J3_DownloadedLanguageIsUnpackedIntoTheCacheAndLaterLoadsFindItThere()
 	{
 		Serve(Served);
-		Choose("de");
+		Choose("pt-BR");
 		Assert.Contains("[log] Locale download started", log);
 		Assert.Equal("TitleScene", Scene);
-		Assert.Equal("de", LocalisationManager.OverrideLocale);
-		Assert.True(File.Exists(Path.Combine(dataPath, "Bundles", "profileselectscene.de")));
-		Assert.False(File.Exists(Path.Combine(dataPath, "de.zip")));
+		Assert.Equal("pt-BR", LocalisationManager.OverrideLocale);
+		Assert.True(File.Exists(Path.Combine(dataPath, "Bundles", "profileselectscene.pt-br")));
+		Assert.False(File.Exists(Path.Combine(dataPath, "pt-BR.zip")));
 
 		StopServer();
 		Run("tap PlayButton", "wait 3");
 		Assert.Equal("ProfileSelectScene", Scene);
-		Assert.Contains("sound: entry_group_de", log);
+		Assert.Contains("sound: entry_group_pt-br", log);
+		Assert.Equal("Escolha um jogador", GameObject.Find("PickAPlayer").GetComponent<TextMesh>().text);
 		Assert.Single(log, l => l.Contains("Download from"));
 	}
 

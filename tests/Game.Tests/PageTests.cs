@@ -95,7 +95,7 @@ public class PageTests : JobTest
 	}
 
 	[Fact]
-	public void FailedUpdateShowsTheBundledCopyOrElseTheErrorPage()
+	public void FailedUpdateShowsTheBundledCopy()
 	{
 		Serve();
 		Host.Start("PrivacyScene");
@@ -104,12 +104,11 @@ public class PageTests : JobTest
 		Assert.Equal(File.ReadAllText(bundled), File.ReadAllText(Path.Combine(dataPath, "pp.htm")));
 		Assert.Contains("webview: loaded file://" + dataPath + "/pp.htm \"Privacy Policy\" " + new FileInfo(bundled).Length + " bytes", log);
 
-		// No bundled copy for this locale: the error page, not an empty page.
+		// Another locale: its own bundled copy.
 		Environment.SetEnvironmentVariable("LC_ALL", "pt_BR.UTF-8");
 		Host.Start("PrivacyScene");
 		Run("wait 3");
-		Assert.False(File.Exists(Path.Combine(dataPath, "pt_BR_PP.html")));
-		Assert.Equal("file:///android_asset/error.htm", UnityEngine.Object.FindObjectOfType<WebViewObject>().url);
+		Assert.Contains(log, l => l.StartsWith("webview: loaded file://" + dataPath + "/pt_BR_PP.html \"Política de Privacidade\""));
 	}
 
 	[Fact]
