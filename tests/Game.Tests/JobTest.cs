@@ -101,6 +101,7 @@ public abstract class JobTest : IDisposable
 		Engine.Reset();
 		Environment.SetEnvironmentVariable("GAME_DEVICE_PERMISSIONS", null);
 		Environment.SetEnvironmentVariable("GAME_DEVICE_FREE_BYTES", null);
+		Environment.SetEnvironmentVariable("GAME_DEVICE_NETWORK", null);
 		Directory.Delete(dataPath, true);
 	}
 

@@ -98,6 +98,17 @@ public class LanguageTests : JobTest
 	}
 
 	[Fact]
+	public void ADownloadOnAMobileNetworkFailsEvenWithTheServerUp()
+	{
+		Serve(Served);
+		Environment.SetEnvironmentVariable("GAME_DEVICE_NETWORK", "mobile");
+		Choose("de");
+		Assert.Contains("[log] Download Failed Callback", log);
+		Assert.NotNull(GameObject.Find("ErrorImage"));
+		Assert.Null(LocalisationManager.OverrideLocale);
+	}
+
+	[Fact]
 	public void J3_BackOnTheDownloadShowsTheListAgainAndBackOnTheListGoesToTheTitle()
 	{
 		Serve(Served);

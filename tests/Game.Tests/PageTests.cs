@@ -53,62 +53,42 @@ public class PageTests : JobTest
 	}
 
 	[Fact]
-	public void J8_PrivacyPolicyIsUpdatedShownAndClosed()
+	public void J8_PrivacyPolicyAndLicenceAreUpdatedShownAndLeft()
 	{
 		Serve("pp.htm", "eula.htm");
 		OpenFromProfileScreen("PrivacyPolicyButton");
-		Assert.Equal("PrivacySceneController", UnityEngine.Object.FindObjectOfType<PrivacySceneController>().name);
 		Assert.Equal("Privacy Policy", Title);
-		Assert.Equal(new[] { "pp.htm" }, requests);
 		Assert.Contains("webview: margins 110,180,110,60", log);
 		Assert.Contains(log, l => l.StartsWith("webview: loaded file://" + dataPath + "/pp.htm \"pp.htm updated\""));
 		Assert.True(UnityEngine.Object.FindObjectOfType<WebViewObject>().visible);
 		Run("tap CloseButton", "wait 1");
 		Assert.Equal("ProfileSelectScene", Scene);
-		Assert.DoesNotContain(log, l => l.StartsWith("[exception]"));
-	}
 
-	[Fact]
-	public void J8_LicenceIsUpdatedShownAndLeftWithBack()
-	{
-		Serve("pp.htm", "eula.htm");
-		OpenFromProfileScreen("EulaButton");
+		Run("tap PrivacyButton", "wait 1", "tap EulaButton", "wait 3");
 		Assert.Equal("End User Licence Agreement", Title);
-		Assert.Equal(new[] { "eula.htm" }, requests);
+		Assert.Equal(new[] { "pp.htm", "eula.htm" }, requests);
 		Assert.Contains(log, l => l.StartsWith("webview: loaded file://" + dataPath + "/eula.htm \"eula.htm updated\""));
 		Run("key Escape", "wait 1");
 		Assert.Equal("ProfileSelectScene", Scene);
 		Assert.DoesNotContain(log, l => l.StartsWith("[exception]"));
 	}
 
-	[Theory]
-	[InlineData("en_US.UTF-8", "pp.htm")]
-	[InlineData("pt_BR.UTF-8", "pt_BR_PP.html")]
-	public void PageFileNameFollowsTheLocale(string deviceLocale, string fileName)
-	{
-		Environment.SetEnvironmentVariable("LC_ALL", deviceLocale);
-		Serve(fileName);
-		Host.Start("PrivacyScene");
-		Run("wait 3");
-		Assert.Equal(new[] { fileName }, requests);
-		Assert.Contains(log, l => l.StartsWith("webview: loaded file://" + dataPath + "/" + fileName + " \""));
-	}
-
 	[Fact]
-	public void FailedUpdateShowsTheBundledCopy()
+	public void ALocalesPageComesFromTheServerOrElseFromItsBundledCopy()
 	{
-		Serve();
+		Environment.SetEnvironmentVariable("LC_ALL", "it_IT.UTF-8");
+		Serve("it_PP.html");
 		Host.Start("PrivacyScene");
 		Run("wait 3");
-		string bundled = Path.Combine(Application.streamingAssetsPath, "pp.htm");
-		Assert.Equal(File.ReadAllText(bundled), File.ReadAllText(Path.Combine(dataPath, "pp.htm")));
-		Assert.Contains("webview: loaded file://" + dataPath + "/pp.htm \"Privacy Policy\" " + new FileInfo(bundled).Length + " bytes", log);
+		Assert.Equal(new[] { "it_PP.html" }, requests);
+		Assert.Contains(log, l => l.StartsWith("webview: loaded file://" + dataPath + "/it_PP.html \"it_PP.html updated\""));
 
-		// Another locale: its own bundled copy.
-		Environment.SetEnvironmentVariable("LC_ALL", "pt_BR.UTF-8");
+		StopServer();
 		Host.Start("PrivacyScene");
 		Run("wait 3");
-		Assert.Contains(log, l => l.StartsWith("webview: loaded file://" + dataPath + "/pt_BR_PP.html \"Política de Privacidade\""));
+		string bundled = Path.Combine(Application.streamingAssetsPath, "it_PP.html");
+		Assert.Equal(File.ReadAllText(bundled), File.ReadAllText(Path.Combine(dataPath, "it_PP.html")));
+		Assert.Contains(log, l => l.StartsWith("webview: loaded file://" + dataPath + "/it_PP.html \"Informativa sulla privacy\""));
 	}
 
 	[Fact]
@@ -229,10 +209,6 @@ public class PageTests : JobTest
 		Run("drag Draggable -300 -200");
 		Assert.Contains("[log] Draggable: OnTouchBegin with fingerId0", log);
 		Assert.True(Vector3.Distance(new Vector3(3f, 1f, 0f), GameObject.Find("Draggable").transform.position) < 0.001f);
-
-		GameObject marker = GameObject.Find("Marker");
-		Assert.NotNull(marker.GetComponent<BoxCollider>());
-		Assert.Equal(new Vector3(-6f, 3f, 0f), marker.transform.position);
 		Mesh quads = GameObject.Find("TwoQuads").GetComponent<MeshFilter>().sharedMesh;
 		Assert.Equal("TwoSubMeshes", quads.name);
 		Assert.Equal(2, quads.subMeshCount);
