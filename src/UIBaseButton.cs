@@ -151,10 +151,12 @@ public abstract class UIBaseButton : BaseTouchReceiver
 				ExecuteButtonAction();
 			}
 		}
-		else
+		else if (touchDown)
 		{
-			ExecuteButtonAction();
+			// Cleared before the action: an action that disables the TouchController is sent this
+			// release again by its OnDisable, and must not run twice.
 			touchDown = false;
+			ExecuteButtonAction();
 		}
 	}
 	
