@@ -39,7 +39,9 @@ public static partial class Scenes
 		EndOfLevelOverlayController overlayController = Add<EndOfLevelOverlayController>(overlay);
 		Button jewelryBox = UIButton("JewelryBoxButton", overlay, 0f, -2f, 3f);
 
-		Touch();
+		// Touches are cast only on the touch receivers' layer (Default: the player, the blockage obstacles), so a swipe
+		// that starts over a coin, a trigger (Collidable) or the ground still reaches the player's default handlers.
+		Add<TouchController>(Touch().gameObject, "layerMask", (LayerMask)1);
 		Add<EventSystem>(Obj("EventSystem"));
 		AudioSource[] voices = LevelAudio(level.ToLower());
 

@@ -13,4 +13,17 @@ public class ControlTests : JobTest
 		Run("wait 1", "tap LanguageButton", "wait 1", "key Escape", "wait 1");
 		Assert.Equal("TitleScene", Scene);
 	}
+
+	[Fact]
+	public void J15_ASwipeStartedOverACoinSteersByTheFingersMove()
+	{
+		ProfileManager.CreateNewProfile(0, "Ann");
+		ProfileManager.ActiveProfile.IsFlyingGameFirstPlay = false;
+		Host.Start("MarketScene");
+		Assert.Equal("Coin(Clone)", Physics2D.OverlapPoint(Camera.main.ScreenToWorldPoint(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f))).name);
+		Transform player = Object.FindObjectOfType<PlayerController>().transform;
+		float y = player.position.y;
+		Run("drag - 0 -200", "wait 0.5");
+		Assert.True(player.position.y < y - 0.5f);
+	}
 }
