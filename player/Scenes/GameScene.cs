@@ -114,12 +114,13 @@ public static partial class Scenes
 	static AudioSource[] LevelAudio(string level)
 	{
 		List<string> clips = new List<string> { "outside_music", "inside_music", "treasure_music", "end_stinger@music", "trace_pattern_loop_sfx@sfx_loop" };
-		clips.AddRange(new[] { "level_start_group", "chest_count_group", "tut_swipe_prompt", "tut_swipe_success", "tut_3", "boost_coin_group",
+		clips.AddRange(new[] { "level_start_group", "tut_swipe_prompt", "tut_swipe_success", "tut_3", "boost_coin_group",
 			"collision_sequential_response", "collision_response_group", "chest_nearby_group", "chest_approach_group", "chest_open_group",
 			"chest_trace_shape", "tut_chest_approach_1", "tut_chest_approach_2", "tut_trace_success_group", "jewel_shape_group_shimmer",
 			"tut_jewel_collected_3", "tut_jewel_collected_group", "blockage_group", "blockage_clear_group", "clearblockage_group",
 			"tut_blockage_cleared", "blockage_" + level + "_instruction" }.Select(c => c + "@Shimmer"));
-		clips.AddRange(new[] { "generic_animal_group", "tala_group", "nahal_group", "jewel_shape_group" }.Select(c => c + "@Shine"));
+		// The chest count is asked for as the level start voice ends, which still holds Shimmer's one source then: the other voice says it.
+		clips.AddRange(new[] { "chest_count_group", "generic_animal_group", "tala_group", "nahal_group", "jewel_shape_group" }.Select(c => c + "@Shine"));
 		clips.AddRange(new[] { "boost_sfx", "impact_sfx_group", "common_button_sfx", "chest_opens_sfx", "trace_pattern_appears_sfx",
 			"trace_pattern_press_sfx", "blockage_opens_sfx", "gem_stinger" });
 		clips.AddRange(Enumerable.Range(1, 5).Select(i => "coin_sfx_0" + i));
