@@ -75,7 +75,9 @@ namespace UnityEngine
 				foreach (Component c in live)
 					if (IsLive(c))
 						Guard(c.EngineUpdate);
-				Physics2D.StepFrame();
+				// No physics step runs while time is stopped.
+				if (Time.timeScale > 0f)
+					Physics2D.StepFrame();
 				RunCoroutines();
 				foreach (MonoBehaviour mb in LiveComponents().OfType<MonoBehaviour>())
 					if (mb.live && mb.started && !mb.destroyed)
