@@ -75,6 +75,16 @@ public static class Host
 				AndroidDevice.AnswerDialogue(rest == "yes");
 				Frames(3);
 				break;
+			case "background":
+				// The app goes to the home screen and comes back, as the device sends it: pause, then the window's
+				// focus; one more frame is drawn after the pause and none while away.
+				Engine.SendToAll("OnApplicationPause", true);
+				Engine.SendToAll("OnApplicationFocus", false);
+				Frames(1);
+				Engine.SendToAll("OnApplicationPause", false);
+				Engine.SendToAll("OnApplicationFocus", true);
+				Frames(3);
+				break;
 			case "screen":
 				Console.Write(Screen());
 				break;
