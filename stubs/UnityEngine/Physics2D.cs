@@ -110,7 +110,7 @@ namespace UnityEngine
 			touching.Clear();
 		}
 
-		// Called by Engine.Step after Update, unless Time.timeScale is 0. Pairs need a Rigidbody2D on at least one side (not the same body);
+		// Called by Engine.Step after Update. Pairs need a Rigidbody2D on at least one side (not the same body);
 		// a trigger on either side sends OnTriggerEnter2D once on entering, otherwise (with a non-kinematic body)
 		// OnCollisionEnter2D on the first frame and OnCollisionStay2D after, to both objects.
 		public static void StepFrame()
