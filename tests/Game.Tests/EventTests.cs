@@ -239,8 +239,9 @@ public class EventTests : JobTest
 	public void J18_TheEndOfTheFirstFlightSavesTheJewelsAndShowsTheResults()
 	{
 		FlyToTheEnd(firstFlight: true);
+		Run("wait 0.5");
 		JewelType[] won = Find<GameSceneJewelManager>().collectedJewels.ToArray();
-		Assert.Equal(2, won.Length);
+		Assert.Equal(PuzzleJewelHelper.GetCurrentPuzzleJewelCount(), won.Length);
 		Assert.Equal(won, ProfileManager.ActiveProfile.GetCollectedJewels());
 		Assert.Equal(UserProfile.jewelLimit, GameData.DB.Table<CollectedJewelItem>().Count());
 		Assert.False(ProfileManager.ActiveProfile.IsFlyingGameFirstPlay);

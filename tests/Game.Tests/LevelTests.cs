@@ -83,6 +83,8 @@ public class LevelTests : JobTest
 		Assert.Contains("impact_sfx_group", Sounds("impact"));
 		Assert.True(Player.GetComponent<Collider2D>().bounds.max.y < cloudBottom);
 
+		Assert.Contains("chest_count_group", Sounds("chest_count"));
+
 		// The sky layer follows the camera along (a frame behind, as the camera moves after the layers).
 		float cameraX = Camera.main.transform.position.x;
 		Assert.True(cameraX > 40f);
@@ -111,9 +113,8 @@ public class LevelTests : JobTest
 		Run("key Escape");
 		Assert.Equal(1f, Time.timeScale);
 
-		// Losing focus pauses; regaining it leaves the game paused.
-		Engine.SendToAll("OnApplicationFocus", false);
-		Engine.SendToAll("OnApplicationFocus", true);
+		// Going to the background pauses; coming back leaves the game paused.
+		Run("background");
 		Assert.Equal(0f, Time.timeScale);
 		Assert.NotNull(GameObject.Find("PauseMenu"));
 
