@@ -50,14 +50,14 @@ public class EventTests : JobTest
 	}
 
 	/// <summary>
-	/// Traces the shape as a child would: short drags from the splash along the strip, a few percent at a time.
+	/// Traces the shape as a child would: short drags from the splash along the strip, 3 % of the path at a time.
 	/// </summary>
-	static void Trace(GestureShape shape, float step = 4f)
+	static void Trace(GestureShape shape)
 	{
 		for (int i = 0; i < 60 && shape != null && !shape.isComplete; i++)
 		{
 			Vector3 from = Host.ScreenPoint(GameObject.Find("TouchSplash"));
-			Vector3 to = ShapePoint(shape, Mathf.Min(shape.CurrentPercentage + step, 99.5f));
+			Vector3 to = ShapePoint(shape, Mathf.Min(shape.CurrentPercentage + 3f, 99.5f));
 			Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag TouchSplash {0} {1}", to.x - from.x, to.y - from.y));
 		}
 	}
