@@ -41,7 +41,7 @@ public static partial class Scenes
 
 		// Touches are cast only on the touch receivers' layer (Default: the player, the blockage obstacles), so a swipe
 		// that starts over a coin, a trigger (Collidable) or the ground still reaches the player's default handlers.
-		Add<TouchController>(Touch().gameObject, "layerMask", (LayerMask)1);
+		Set(Touch(), "layerMask", (LayerMask)1);
 		Add<EventSystem>(Obj("EventSystem"));
 		AudioSource[] voices = LevelAudio(level.ToLower());
 

@@ -58,7 +58,7 @@ public class EventTests : JobTest
 		{
 			Vector3 from = Host.ScreenPoint(GameObject.Find("TouchSplash"));
 			Vector3 to = ShapePoint(shape, Mathf.Min(shape.CurrentPercentage + 3f, 99.5f));
-			Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag TouchSplash {0} {1}", to.x - from.x, to.y - from.y));
+			Host.Drag(from, to.x - from.x, to.y - from.y);
 		}
 	}
 
@@ -133,7 +133,8 @@ public class EventTests : JobTest
 		GestureShape shape = ReachChest();
 		Vector3 from = Host.ScreenPoint(GameObject.Find("TouchSplash"));
 		Vector3 to = ShapePoint(shape, 70f);
-		Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag TouchSplash {0} {1}", to.x - from.x, to.y - from.y), "wait 1");
+		Host.Drag(from, to.x - from.x, to.y - from.y);
+		Run("wait 1");
 		Assert.InRange(shape.CurrentPercentage, 0f, shape.maxIncrement);
 		Assert.False(Shows("ChestOpen"));
 		Trace(shape);
@@ -150,7 +151,7 @@ public class EventTests : JobTest
 		{
 			Vector3 from = Host.ScreenPoint(GameObject.Find("TouchSplash"));
 			Vector3 to = ShapePoint(shape, Mathf.Min(shape.CurrentPercentage + 4f, 94f));
-			Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag TouchSplash {0} {1}", to.x - from.x, to.y - from.y));
+			Host.Drag(from, to.x - from.x, to.y - from.y);
 		}
 		Assert.InRange(shape.CurrentPercentage, 92f, 99f);
 		Run("wait 1");
