@@ -165,11 +165,12 @@ public class PuzzleBoxSceneController : SceneController
 		// DISABLE BACK BUTTON
 		Utility.FindChildRecursive(ui.transform, "BackButton").GetComponent<ButtonAnimation>().Disable(null);
 
-		// unlock the next prize
-		GallerySceneController.revealPrizeIndex = ProfileManager.ActiveProfile.PuzzleId;
+		// unlock the next prize; an id past the end replays the last puzzle, so it reveals that one
+		int prizeIndex = Mathf.Min( ProfileManager.ActiveProfile.PuzzleId, PuzzleJewelHelper.GetPuzzleDefCount() - 1 );
+		GallerySceneController.revealPrizeIndex = prizeIndex;
 
 		// tell track we unlocked a prize
-		TrackingHelper.PrizeUnlocked( ApplicationModel.levelName, ProfileManager.ActiveProfile.PuzzleId );
+		TrackingHelper.PrizeUnlocked( ApplicationModel.levelName, prizeIndex );
 
 		// move up the puzzle id
 		if( ProfileManager.ActiveProfile.PuzzleId < PuzzleJewelHelper.GetPuzzleDefCount() )

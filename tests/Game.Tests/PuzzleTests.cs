@@ -128,6 +128,18 @@ public class PuzzleTests : JobTest
 		Assert.True(ProfileManager.ActiveProfile.HasCompletedAllPuzzleBoxes);
 		Assert.Contains("sound: game_complete_group", log);
 		Assert.Equal("GalleryScene", Scene);
+
+		// With the id past the last puzzle, the box replays the last one and reveals its prize again.
+		ProfileManager.ActiveProfile.CollectJewels(shapes.Select(Type).ToArray());
+		Host.Start("PuzzleBoxScene");
+		Run("wait 2");
+		foreach (string shape in shapes)
+		{
+			Place(shape);
+		}
+		Run("wait 4");
+		Assert.Equal(PrizeOrder.GetPrizeSpriteName(3), GameObject.Find("Prize").GetComponent<tk2dSprite>().CurrentSprite.name);
+		Assert.Equal(4, ProfileManager.ActiveProfile.PuzzleId);
 	}
 
 	[Fact]
