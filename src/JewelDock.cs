@@ -104,6 +104,8 @@ public class JewelDock : MonoBehaviour {
     /// </summary>
     public void PrepareJewelPayOff()
     {
+        payOffCount = 0;
+        payOffNumber = 0;
         for (int i = 0; i < currentDockSlots.Count; i++) {
             if (currentDockSlots[i].isHoldingJewel) {
                 currentDockSlots[i].GetComponent<SpriteRenderer>().enabled = true;

@@ -112,6 +112,23 @@ public class PuzzleTests : JobTest
 	}
 
 	[Fact]
+	public void AJewelPayoffCompletesAgainWhenTheDockHoldsNoJewel()
+	{
+		Open(1, false, "hexagon");
+		JewelDock dock = Object.FindObjectOfType<JewelDock>();
+		int payoffs = 0;
+		dock.PrepareJewelPayOff();
+		dock.PlayJewelPayOff(() => payoffs++);
+		Run("wait 1");
+		Assert.Equal(1, payoffs);
+		Place("hexagon");
+		dock.PrepareJewelPayOff();
+		dock.PlayJewelPayOff(() => payoffs++);
+		Run("wait 1");
+		Assert.Equal(2, payoffs);
+	}
+
+	[Fact]
 	public void TheLastPuzzleSavesThatEveryBoxIsComplete()
 	{
 		string[] shapes = { "hexagon", "oval", "pentagon", "circle", "rectangle", "trapezoid" };
