@@ -132,7 +132,10 @@ public class SceneController : MonoBehaviour
 		else
 		{
 			SetUnityAutorotateSetting();
-			Unpause();
+			if (unpauseOnAppEnterForeground)
+			{
+				Unpause();
+			}
 		}
 	}
 	

@@ -197,6 +197,22 @@ public class HubTests : JobTest
 	}
 
 	[Fact]
+	public void APauseMadeBeforeTheBackgroundStaysOnReturnAndOtherwiseTheHubRunsOn()
+	{
+		Hub(firstVisit: false, flown: true);
+		Run("wait 0.5");
+		SceneController hub = Object.FindObjectOfType<SceneController>();
+		hub.Pause();
+		Run("background");
+		Assert.True(hub.IsPaused);
+		Assert.Equal(0f, Time.timeScale);
+		hub.Unpause();
+		Run("background");
+		Assert.False(hub.IsPaused);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
 	public void AnOddCountOfOptionsPutsTheFocusedOneInTheMiddle()
 	{
 		// A fifth option added to the scene's list before the carousel starts.
