@@ -70,6 +70,7 @@ public class PrivacySceneController : SceneController
 		yield return www;
 		if (!string.IsNullOrEmpty(www.error))
 		{
+			www.Dispose();
 			completeCallback(false);
 			yield break;
 		}
@@ -82,6 +83,10 @@ public class PrivacySceneController : SceneController
 		catch(System.Exception)
 		{
 			completeCallback(false);
+		}
+		finally
+		{
+			www.Dispose();
 		}
 	}
 	

@@ -616,10 +616,10 @@ public class ProfileSelectSceneController : SceneController
     public void OnKeyboardComplete(string newText)
     {
         // Closing the keyboard does not save the profile. Saving happens only through Done.
+        keyboardOpen = false;
         if(!keyboardComplete)
         {
             keyboardComplete = true;
-            keyboardOpen = false;
         }
     }
 
