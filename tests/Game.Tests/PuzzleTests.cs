@@ -112,6 +112,23 @@ public class PuzzleTests : JobTest
 	}
 
 	[Fact]
+	public void AJewelPayoffCompletesAgainWhenTheDockHoldsNoJewel()
+	{
+		Open(1, false, "hexagon");
+		JewelDock dock = Object.FindObjectOfType<JewelDock>();
+		int payoffs = 0;
+		dock.PrepareJewelPayOff();
+		dock.PlayJewelPayOff(() => payoffs++);
+		Run("wait 1");
+		Assert.Equal(1, payoffs);
+		Place("hexagon");
+		dock.PrepareJewelPayOff();
+		dock.PlayJewelPayOff(() => payoffs++);
+		Run("wait 1");
+		Assert.Equal(2, payoffs);
+	}
+
+	[Fact]
 	public void TheLastPuzzleSavesThatEveryBoxIsComplete()
 	{
 		string[] shapes = { "hexagon", "oval", "pentagon", "circle", "rectangle", "trapezoid" };
@@ -128,6 +145,18 @@ public class PuzzleTests : JobTest
 		Assert.True(ProfileManager.ActiveProfile.HasCompletedAllPuzzleBoxes);
 		Assert.Contains("sound: game_complete_group", log);
 		Assert.Equal("GalleryScene", Scene);
+
+		// With the id past the last puzzle, the box replays the last one and reveals its prize again.
+		ProfileManager.ActiveProfile.CollectJewels(shapes.Select(Type).ToArray());
+		Host.Start("PuzzleBoxScene");
+		Run("wait 2");
+		foreach (string shape in shapes)
+		{
+			Place(shape);
+		}
+		Run("wait 4");
+		Assert.Equal(PrizeOrder.GetPrizeSpriteName(3), GameObject.Find("Prize").GetComponent<tk2dSprite>().CurrentSprite.name);
+		Assert.Equal(4, ProfileManager.ActiveProfile.PuzzleId);
 	}
 
 	[Fact]
