@@ -83,6 +83,9 @@ public class LocalisationManager
 		set
 		{
 			PlayerPrefs.SetString("locale", value);
+			// A language chosen in game (OverrideLocale) wins at each read, so it takes the set value too.
+			if (OverrideLocale != null)
+				OverrideLocale = value;
 
 			if (currentLocaleUpdated != null)
 				currentLocaleUpdated ();
@@ -229,11 +232,13 @@ public class LocalisationManager
 			yield break;
 		}
 
-		if(sceneLocaleObj != null && sceneLocaleObj.name.Contains(sceneName.ToLower()))
+		// The bundle is named after its locale when it loads, so another locale's bundle for the scene is loaded anew.
+		if(sceneLocaleObj != null && sceneLocaleObj.name.Contains(sceneName.ToLower()) && localeBundle.name == locale.ToLower())
 		{
 			Debug.Log("Scene already loaded");
 			if (loadFinishedCallback != null)
 				loadFinishedCallback();
+			yield break;
 		}
 
 		if(localeBundle != null)

@@ -30,7 +30,7 @@ public class NativeBridge
     {
         AndroidJavaClass ajc = new AndroidJavaClass(ANDROID_NATIVE_PACKAGE_NAME);
         string javaLanguage = ajc.CallStatic<string>("getLocale");
-        // Unlisted locales fall back to English_US; fr_CA maps to French_FR.
+        // Unlisted locales fall back to English_US; fr_CA maps to French_FR; Norwegian, Polish, Swedish and Russian match with or without their country.
         switch (javaLanguage)
         {
             case "en_US":
@@ -51,12 +51,16 @@ public class NativeBridge
                 return Language.Spanish_ES;
             case "es_US":
                 return Language.SpanishLatinAmerican_ESLA;
+            case "no_NO":
             case "no":
                 return Language.Norwegian_no;
+            case "pl_PL":
             case "pl":
                 return Language.Polish_pl;
+            case "sv_SE":
             case "sv":
                 return Language.Swedish_sv;
+            case "ru_RU":
             case "ru":
                 return Language.Russian_ru;
             default:

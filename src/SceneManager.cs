@@ -95,7 +95,7 @@ public static class SceneManager
 		Time.timeScale = 1f;
 		
 		if (LocalisationManager.OverrideLocale != null && !LocalisationManager.OverrideLocale.Equals("en"))
-			LoadLevelWithLoadingScene(sceneRef);
+			LoadLevelWithLoadingScene(sceneRef, true, bundleOverride);
 		else
 			LoadSceneSkipLocaleLoad(sceneRef);
 	}

@@ -145,6 +145,26 @@ public class LanguageTests : JobTest
 	}
 
 	[Fact]
+	public void J10_ABundleOverrideLoadsThatBundleAndALoadedBundleAnswersOnce()
+	{
+		PlayerPrefs.SetString("overrideLocale", "it");
+		Host.Start("TitleScene");
+		SceneManager.LoadSceneWithLocale("TitleScene", "ProfileSelectScene");
+		Run("wait 2");
+		Assert.Equal("TitleSceneController-it", GameObject.FindGameObjectsWithTag("Locale").Single().name);
+
+		int calls = 0;
+		MonoBehaviour controller = UnityEngine.Object.FindObjectOfType<SceneController>();
+		controller.StartCoroutine(LocalisationManager.LoadCurrentLocale("ProfileSelectScene", () => calls++));
+		Run("wait 1");
+		Assert.Equal(1, calls);
+		Assert.Equal("profileselectscene-it", LocalisationManager.sceneLocaleObj.name);
+		controller.StartCoroutine(LocalisationManager.LoadCurrentLocale("ProfileSelectScene", () => calls++, null, null, "en"));
+		Run("wait 1");
+		Assert.Null(LocalisationManager.sceneLocaleObj);
+	}
+
+	[Fact]
 	public void CurrentLocaleFollowsTheSystemLanguageUntilALanguageIsChosen()
 	{
 		Assert.Equal("en", LocalisationManager.CurrentLocale);
@@ -154,12 +174,16 @@ public class LanguageTests : JobTest
 		// A device language the game has no locale for reads English.
 		Environment.SetEnvironmentVariable("LC_ALL", "fr_FR.UTF-8");
 		Assert.Equal("en", LocalisationManager.CurrentLocale);
+		Environment.SetEnvironmentVariable("LC_ALL", "ru_RU.UTF-8");
+		Assert.Equal("ru", LocalisationManager.CurrentLocale);
 
 		LocalisationManager.OverrideLocale = "de";
 		Assert.Equal("de", LocalisationManager.CurrentLocale);
 		Environment.SetEnvironmentVariable("LC_ALL", "ru");
 		Assert.Equal("de", LocalisationManager.CurrentLocale);
 		Assert.Equal("ru", PlayerPrefs.GetString("systemLang"));
+		LocalisationManager.CurrentLocale = "it";
+		Assert.Equal("it", LocalisationManager.CurrentLocale);
 	}
 
 	[Fact]
