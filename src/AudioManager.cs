@@ -82,11 +82,11 @@ public partial class AudioManager: MonoBehaviour {
 		// The first manager becomes the singleton and owns the channels and listener; later
 		// managers hand their clips to it and disable themselves.
 		if(staticInstance == null) {
-			Debug.Log("Static " + transform.parent.name);
+			Debug.Log("Static " + (transform.parent != null ? transform.parent.name : name));
 			staticInstance = this;
 			ActivateInternal();
 		} else if(staticInstance != this) {
-			Debug.Log("Static " + transform.parent.name);
+			Debug.Log("Static " + (transform.parent != null ? transform.parent.name : name));
 		  staticInstance.RegisterAudioClips(sceneAudio);
 			
 			// A second AudioListener in the scene would conflict with the singleton's, so this
@@ -197,10 +197,10 @@ public partial class AudioManager: MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The clip is played on its own new GameObject rather than through a channel.
+	/// The clip is played on its own new GameObject rather than through a channel; an unknown clip is ignored.
 	/// </summary>
 	public static void PlayBetweenLoad(string clipName) {
-		if(Instance != null) {
+		if(Instance != null && GetClip(clipName) != null) {
 			var go = new GameObject(clipName);
 			var pk = go.AddComponent<PersistantAudioKillOnComplete>();
 

@@ -69,11 +69,11 @@ public class AudioQueueManager : MonoBehaviour
 				cachedAnimation.enabled = !paused;
 
 			// If the audio is playing & Paused is true, pause the audio
-			// Notice if we are waiting for a trigger and paused gets set to false we do not play the audio (waitForTrigger toggles this.)
+			// Paused set to false resumes only paused audio, and not while we are waiting for a trigger (waitForTrigger toggles this.)
 			if(paused && cachedAudioSource.isPlaying)
 				cachedAudioSource.Pause();
 			else if(!paused && !waitForTrigger)
-				cachedAudioSource.Play();
+				cachedAudioSource.UnPause();
 		}
 	}
 
