@@ -40,8 +40,10 @@ public static class ArrayHelper
 	    if (item == null)
 	        throw new ArgumentNullException("item");
 		
-		// The new array is always one element shorter. If the item is not found, nothing is
-		// skipped and the last assignment runs past the end.
+		// An item not in the array leaves it as it is; otherwise the new array is one element shorter.
+		if (removeIndex < 0)
+			return source;
+		
 		T[] newArr = new T[source.Length - 1];
 		int index = 0;
 		for(int i = 0; i < source.Length; i++) 

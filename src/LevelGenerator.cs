@@ -125,6 +125,7 @@ public class LevelGenerator : MonoBehaviour
 
 		InstantiateLevelSegments ();
 
+		currentLocation = 0;
 		levelInitialised = true;
 		
 		UpdateActiveSegments ();

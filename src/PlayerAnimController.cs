@@ -33,11 +33,12 @@ public class PlayerAnimController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Clears the static even when a rejected duplicate is destroyed.
+	/// Clears the static only for the instance it holds, not for a rejected duplicate.
 	/// </summary>
 	public void OnDestroy()
 	{
-		instance = null;
+		if (instance == this)
+			instance = null;
 	}
 
 	private void Init()

@@ -39,7 +39,7 @@ public class ShadowCaster : MonoBehaviour {
 	protected GameObject rightDebugSphere;
 
 	/// <summary>
-	/// A disabled component skips setup, so meshGO and verts stay null for it.
+	/// A disabled component skips setup until OnEnable, so meshGO and verts stay null until then.
 	/// </summary>
 	public void Awake() {
 		if (!enabled)
@@ -65,10 +65,18 @@ public class ShadowCaster : MonoBehaviour {
 		}
 	}
 	
+	public void OnEnable() {
+		if (meshGO == null)
+			Awake();
+	}
+	
 	public void OnDestroy()
 	{
 		Destroy(mesh);
 		mesh = null;
+		Destroy(meshGO);
+		Destroy(leftDebugSphere);
+		Destroy(rightDebugSphere);
 	}
 	
 	public void LateUpdate () {

@@ -87,9 +87,8 @@ public class TrackActiveTransform : MonoBehaviour
 					
 					var diffPosition = trackRotationPivotTransform.position - cachedTransform.position;
 					cachedTransform.rotation = Quaternion.Euler(rot);
-					// Quaternion.z is a component of the quaternion, not an angle in degrees, yet
-					// it is passed to AngleAxis as the angle.
-					var rotatedDiff = Quaternion.AngleAxis(cachedTransform.rotation.z, Vector3.forward) * diffPosition;
+					// The offset turns by the new rotation's angle about z, in degrees.
+					var rotatedDiff = Quaternion.AngleAxis(cachedTransform.rotation.eulerAngles.z, Vector3.forward) * diffPosition;
 					
 					cachedTransform.position = target.position + positionOffset - rotatedDiff;
 				}

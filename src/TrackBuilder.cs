@@ -77,15 +77,14 @@ public class TrackBuilder : MonoBehaviour
 		// 3 and 1 give x = 0, 0.75, 1.
 		for (int i = 0; i < points.Count; i++)
 		{
-			vertices.Add(new Vector3(xStep, points[i].RightPoint.y, points[i].RightPoint.z));
-			vertices.Add(new Vector3(xStep, points[i].LeftPoint.y, points[i].LeftPoint.z));
-
-			// The step is added before the UVs, so a node's vertices keep the previous x while its
-			// UVs use the new one.
+			// The step is added first, so a node's vertices and UVs share its x.
 			if (i != 0)
 			{
 				xStep += Vector3.Magnitude(points[i].origin - points[i - 1].origin) / magTotal;
 			}
+
+			vertices.Add(new Vector3(xStep, points[i].RightPoint.y, points[i].RightPoint.z));
+			vertices.Add(new Vector3(xStep, points[i].LeftPoint.y, points[i].LeftPoint.z));
 
 			uvs.Add(new Vector2(xStep, 0));
 			uvs.Add(new Vector2(xStep, 1));

@@ -169,4 +169,77 @@ public class LevelTests : JobTest
 			Assert.InRange(heights.Last(), bound - 0.5f, bound + 0.5f);
 		}
 	}
+
+	[Fact]
+	public void ARebuiltLevelStartsAtItsFirstSegmentAndASecondAnimControllerLeavesTheFirst()
+	{
+		Fly(firstFlight: false);
+		Run("wait 6");
+		Object.FindObjectOfType<LevelGenerator>().InitialiseLevel();
+		LevelSegment[] segments = GameObject.Find("LevelObjects").GetComponentsInChildren<LevelSegment>(true);
+		Assert.Equal(new[] { true, true, false }, segments.Take(3).Select(s => s.gameObject.activeSelf));
+
+		new GameObject("Copy").AddComponent<PlayerAnimController>();
+		Run("wait 0.1");
+		Assert.NotNull(PlayerAnimController.Anim);
+	}
+
+	class Caster : ShadowCaster
+	{
+		public GameObject Mesh { get { return meshGO; } }
+	}
+
+	[Fact]
+	public void AShadowCasterEnabledLateCastsAndTakesItsMeshAlongWhenDestroyed()
+	{
+		Fly(firstFlight: false);
+		GameObject go = new GameObject("Caster");
+		go.SetActive(false);
+		Caster caster = go.AddComponent<Caster>();
+		caster.enabled = false;
+		go.SetActive(true);
+		caster.enabled = true;
+		Run("wait 0.1");
+		Assert.DoesNotContain(log, l => l.StartsWith("[exception]"));
+		GameObject mesh = caster.Mesh;
+		Object.Destroy(caster);
+		Run("wait 0.1");
+		Assert.True(mesh == null);
+	}
+
+	[Fact]
+	public void TheTrackMeshVerticesMatchTheirUVsAlongThePath()
+	{
+		TrackPath path = new GameObject("Path").AddComponent<TrackPath>();
+		path.wrapPaths = false;
+		path.nodes[1].origin = new Vector3(3f, 0f, 0f);
+		path.nodes[2].origin = new Vector3(4f, 0f, 0f);
+		TrackBuilder builder = path.gameObject.AddComponent<TrackBuilder>();
+		builder.pathEditor = path;
+		builder.CreateNormalMesh();
+		Mesh mesh = path.GetComponent<MeshFilter>().mesh;
+		Assert.Equal(new[] { 0f, 0f, 0.75f, 0.75f, 1f, 1f }, mesh.vertices.Select(v => v.x));
+		Assert.Equal(mesh.uv.Select(u => u.x), mesh.vertices.Select(v => v.x));
+	}
+
+	[Fact]
+	public void ATrackedTransformTurnsItsPivotOffsetByItsRotation()
+	{
+		Transform target = new GameObject("Target").transform;
+		target.position = new Vector3(10f, 0f, 0f);
+		TrackActiveTransform follower = new GameObject("Follower").AddComponent<TrackActiveTransform>();
+		follower.targetTransforms = new[] { target };
+		follower.trackRotationPivotTransform = new GameObject("Pivot").transform;
+		follower.trackRotationPivotTransform.position = new Vector3(1f, 0f, 0f);
+		follower.rotationOffset = new Vector3(0f, 0f, 90f);
+		Host.Frames(1);
+		Assert.Equal(10f, follower.transform.position.x, 3);
+		Assert.Equal(-1f, follower.transform.position.y, 3);
+	}
+
+	[Fact]
+	public void RemovingAnItemNotInAnArrayLeavesTheArray()
+	{
+		Assert.Equal(new[] { 1, 2 }, new[] { 1, 2 }.Remove(3));
+	}
 }
