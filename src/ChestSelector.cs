@@ -13,10 +13,12 @@ public class ChestSelector : MonoBehaviour
 		if (LevelSetupData.instance.floorHeight > transform.parent.position.y)
 		{
 			ariel.SetActive(false);
+			floor.SetActive(true);
 		}
 		else
 		{
 			floor.SetActive(false);
+			ariel.SetActive(true);
 		}
 	}
 }

@@ -72,10 +72,7 @@ public class GameSceneJewelManager : MonoBehaviour
         MoveTrigger jewelCollisionTrigger = collisionArea.AddComponent<MoveTrigger>();
         jewelCollisionTrigger.completeAction = jewelCollectable.CollectJewel;
 
-        // The jewel counts as collected as soon as it spawns, so DidCollectAllJewels holds once
-        // every jewel has spawned.
-        CollectJewel(currentJewelType);
-
+        // The jewel counts as collected when the player reaches it (JewelCollectable.OnCollected).
         return jewelObject;
     }
 

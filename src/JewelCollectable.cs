@@ -57,6 +57,7 @@ public class JewelCollectable : Collectable {
 			GameObject.Destroy(collisionTransform.gameObject);
 		}
 
+		jewelManager.CollectJewel(jewelType);
 		PlayJewelStinger();
 
 		if (GameSceneController.isTutorial) {

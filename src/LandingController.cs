@@ -29,9 +29,9 @@ public class LandingController : MonoBehaviour {
 
 		velocity = player.Velocity;
 
-		// A backwards starting speed is replaced by minimumSpeed so the approach always moves
-		// forward.
-		if (velocity.x < 0){
+		// A starting speed below minimumSpeed, backwards or nearly still, is replaced by
+		// minimumSpeed so the approach always moves forward.
+		if (velocity.x < minimumSpeed){
 			velocity.x = minimumSpeed;
 		}
 

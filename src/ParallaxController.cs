@@ -104,9 +104,8 @@ public class ParallaxController : MonoBehaviour {
 		}
 
 		for (int i = 0; i < parallaxLayers.Length; i++) {
-			// A direct cast throws on any layer that is not a ParallaxTextureLayer, so the
-			// children must all be texture layers.
-			ParallaxTextureLayer layer = (ParallaxTextureLayer)parallaxLayers[i];
+			// Only texture layers have their mesh cleared; tiled layers are skipped.
+			ParallaxTextureLayer layer = parallaxLayers[i] as ParallaxTextureLayer;
 			if (layer != null) {
 				layer.GetComponent<MeshFilter>().sharedMesh.Clear();
 			}

@@ -120,8 +120,11 @@ public class EventTests : JobTest
 		Assert.NotNull(GameObject.Find("FilledSlot1"));
 		JewelType jewel = Find<JewelCollectable>().jewelType;
 		Assert.Contains(jewel, ProfileManager.ActiveProfile.SpawnableJewels());
+		// The jewel counts once the player reaches it.
+		Assert.Empty(Find<GameSceneJewelManager>().collectedJewels);
 		Assert.True(Heard("chest_opens_sfx"));
 		Assert.True(WaitFor(() => Find<JewelCollectable>() == null, 10f));
+		Assert.Equal(new[] { jewel }, Find<GameSceneJewelManager>().collectedJewels);
 		Assert.True(Heard("gem_stinger"));
 		Assert.True(GameObject.Find("Player").transform.position.x > chest.transform.Find("Gem").position.x);
 	}
@@ -273,5 +276,18 @@ public class EventTests : JobTest
 		ProfileManager.LoadProfileData(0);
 		Assert.Equal(new[] { jewels[0], jewels[1], jewels[2], jewels[1], jewels[3] }, ProfileManager.ActiveProfile.GetCollectedJewels());
 		Assert.Equal(6, GameData.DB.Table<CollectedJewelItem>().Count());
+	}
+
+	[Fact]
+	public void ALandingMetAtRestArrives()
+	{
+		Play("PalaceScene");
+		// An event holds the player at rest.
+		PlayerController player = Find<PlayerController>();
+		player.SetEventActive(true);
+		Run("wait 0.1");
+		bool landed = false;
+		player.gameObject.AddComponent<LandingController>().LandAtLocation(player.transform.position + new Vector3(10f, 0f, 0f), () => landed = true);
+		Assert.True(WaitFor(() => landed, 10f));
 	}
 }
