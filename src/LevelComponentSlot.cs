@@ -102,7 +102,7 @@ public class LevelComponentSlot : MonoBehaviour
 
 	private void DrawShape ()
 	{
-		if (points == null || name == "OrbPath") {
+		if (points == null || points.Length == 0 || name == "OrbPath") {
 			return;
 		}
 

@@ -111,8 +111,8 @@ public class LevelSegment : MonoBehaviour
 			}
 			
 			// Spreads orbCount coins evenly from 0 to 1 along the path; with 5 orbs the steps are
-			// 0, 0.25, 0.5, 0.75, 1.
-			float step = 1f / (orbPath.orbCount - 1f);
+			// 0, 0.25, 0.5, 0.75, 1. A single coin sits at the start.
+			float step = orbPath.orbCount > 1 ? 1f / (orbPath.orbCount - 1f) : 0f;
 			
 			for (int j = 0; j < orbPath.orbCount; j++) {
 				Vector3 spawnPos = orbPath.transform.TransformPoint (iTween.PointOnPath (orbPath.nodes.ToArray (), step * j));

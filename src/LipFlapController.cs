@@ -45,7 +45,7 @@ public class LipFlapController : MonoBehaviour
 		                                      bakedMovieClip.transform.localPosition.y + -transformObject.currentState.localPosition.y * 0.01f * bakedMovieClip.transform.localScale.y,
 		                                      transform.localPosition.z);
 	
-		transform.localRotation = Quaternion.Euler(bakedMovieClip.transform.rotation.eulerAngles
+		transform.localRotation = Quaternion.Euler(bakedMovieClip.transform.localRotation.eulerAngles
 		                                           + transformObject.currentState.rotation.eulerAngles);
 	}
 	

@@ -56,7 +56,7 @@ public class LoopController : MonoBehaviour {
 				} else {
 					// While climbing, damping moves between fallDamping and climbDamping depending
 					// on how far the player is from the top of the loop.
-					velocity *= Mathf.Lerp(fallDamping, climbDamping, 1f - (distance / loopRadius * 2));
+					velocity *= Mathf.Lerp(fallDamping, climbDamping, 1f - (distance / (loopRadius * 2)));
 				}
 			}
 

@@ -54,9 +54,8 @@ public class ParticleController : MonoBehaviour
             carpetTrail[i].emissionRate = Mathf.Clamp(trailEmission * emissionVelocityX, 0, trailEmission);
         }
 
-        // Only checks two of the four parts, yet all four are read, so every part name must
-        // resolve or none.
-        if (shimmerObject != null || shineObject != null)
+        // All four parts are read, so each part name must resolve.
+        if (shimmerObject != null && shineObject != null && shimmerHoverObject != null && shineHoverObject != null)
         {
             // GAF positions are in pixels with y down, so they are scaled by 0.01, flipped on y
             // and multiplied by the clip's scale; z is fixed at -5.

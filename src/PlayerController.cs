@@ -89,6 +89,7 @@ public class PlayerController : MonoBehaviour
 
     private float currentRotation;
     private bool isBouncingBack;
+    private int bounceBackCount;
     protected float bounceBackTargetYPos;
     protected Vector3 bounceBackDirection;
     private Vector3 previousPos;
@@ -576,13 +577,16 @@ public class PlayerController : MonoBehaviour
         // it, starting on the next frame.
         velocity = bounceForce;
         isBouncingBack = true;
+        int bounce = ++bounceBackCount;
         // Counts real frame time down from time, so with 0.5 the bounce flag stays set for about
         // half a second.
         for (float timer = time; timer > 0; timer -= Time.deltaTime)
         {
             yield return new WaitForEndOfFrame();
         }
-        isBouncingBack = false;
+        // A later bounce keeps the flag until its own time is up.
+        if (bounce == bounceBackCount)
+            isBouncingBack = false;
     }
 
     protected void UpdateSequentialCollisionsTimer()

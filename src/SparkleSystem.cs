@@ -74,7 +74,8 @@ public class SparkleSystem : MonoBehaviour
             }
             else
             {
-                particleIndex = 0;
+                // Past the last slot nothing fires until the restart at one second.
+                particleIndex = this.particles.Length;
             }
         }
     }

@@ -23,7 +23,7 @@ public class StarGardenBlockageObstacle : BlockageObstacle
         if (this.tapped)
         {
             timer += Time.deltaTime;
-            float height = this.initialY;
+            float height = this.initialY + this.heightDifference;
             if (timer < this.destroyTime)
             {
                 // Lifts by heightDifference over destroyTime with ease in and out, then destroys
