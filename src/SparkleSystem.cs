@@ -57,7 +57,7 @@ public class SparkleSystem : MonoBehaviour
             this.timer = 0f;
             this.particleIndex = 0;
         }
-        else if(timer > (particleIndex * (1f / particlesPerSecond)))
+        else if(particleIndex < this.particles.Length && timer > (particleIndex * (1f / particlesPerSecond)))
         {
             // A slot still mid-life is skipped rather than restarted, so a lifeTime longer than a
             // second lowers the real spawn rate.
