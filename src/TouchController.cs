@@ -236,8 +236,8 @@ public class TouchController : MonoBehaviour {
 		var tPos		= touch.position;
 
 		// Presses over a UI graphic are dropped unless alwaysExecDefaultHandler is set, in which
-		// case they still reach the scene and default handlers.
-		if(DidPressCanvas(tPos) && !alwaysExecDefaultHandler)
+		// case they still reach the scene and default handlers; a lift there still ends the touch.
+		if(touch.phase != TouchPhase.Ended && DidPressCanvas(tPos) && !alwaysExecDefaultHandler)
 			return;
 		
 		var getTouchObj	= IsTouchClaimedAtPosition(touch.position);
@@ -279,10 +279,10 @@ public class TouchController : MonoBehaviour {
 			
 			case TouchPhase.Ended:
 			case TouchPhase.Canceled:
-				// The default up handler fires when the touch was captured, when default handling
-				// is forced, or when the default down handler already saw this touch, so a down is
-				// paired with an up.
-				if(capturedTouchObjects[touch.fingerId] != null || alwaysExecDefaultHandler || touchSentToDefaultHandler) {
+				// The default up handler fires when default handling is forced, or when the default
+				// down handler already saw a touch and this one is not captured, so a down is paired
+				// with an up.
+				if(alwaysExecDefaultHandler || (touchSentToDefaultHandler && capturedTouchObjects[touch.fingerId] == null)) {
 					touchSentToDefaultHandler = false;
 
 					if(defaultTouchUpHandler != null)
@@ -391,7 +391,8 @@ public class TouchController : MonoBehaviour {
     private void HandleClick(int btn) {
         var tPos			= Input.mousePosition;
 
-		if(DidPressCanvas(tPos) && !alwaysExecDefaultHandler)
+		// Dropped over a UI graphic as touches are, but a release there still ends a captured click.
+		if(DidPressCanvas(tPos) && !alwaysExecDefaultHandler && !(Input.GetMouseButtonUp(btn) && capturedTouchObjects[0] != null))
 			return;
 
 		var getTouchObj     = this.IsTouchClaimedAtPosition(tPos);
@@ -471,6 +472,10 @@ public class TouchController : MonoBehaviour {
 				SendTouchEvent(capturedTouchObjects[i], capturedTouchObjects[i], TouchController.onTouchEndMessage, td);
 			}
 		}
+		// Every touch held now ends here, its end sent or not, so that once enabled again new begins
+		// capture and reach the default handler.
+		Array.Clear(capturedTouchObjects, 0, capturedTouchObjects.Length);
+		touchSentToDefaultHandler = false;
 
 		// Receivers are told touch is disabled after every captured object has been sent its end
 		// event.

@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The controls (issue 17): a button acts once on release, a swipe from anywhere steers the carpet.
+/// The controls (issues 17, 22): a button acts once on release, a swipe from anywhere steers the carpet,
+/// each touch ends however it is lost, typed names and panels keep what the child did.
 /// </summary>
 public class ControlTests : JobTest
 {
@@ -25,5 +27,65 @@ public class ControlTests : JobTest
 		float y = player.position.y;
 		Run("drag - 0 -200", "wait 0.5");
 		Assert.True(player.position.y < y - 0.5f);
+	}
+
+	static TouchController Fly()
+	{
+		ProfileManager.CreateNewProfile(0, "Ann");
+		ProfileManager.ActiveProfile.IsFlyingGameFirstPlay = false;
+		Host.Start("MarketScene");
+		return Object.FindObjectOfType<TouchController>();
+	}
+
+	static Touch Finger(int id, Vector3 position, TouchPhase phase)
+	{
+		return new Touch { fingerId = id, position = position, phase = phase };
+	}
+
+	[Fact]
+	public void J15_ATouchLiftedOverThePauseButtonOrWhileTouchIsOffLeavesTheNextSwipeItsBegin()
+	{
+		TouchController touch = Fly();
+		int downs = 0;
+		touch.defaultTouchDownHandler += t => downs++;
+		Vector3 pause = Host.ScreenPoint(GameObject.Find("PauseButton"));
+		foreach (bool offOnLift in new[] { false, true })
+		{
+			// From the carpet, which takes the touch, and from the sky, which the default handler gets.
+			foreach (Vector3 from in new[] { Host.ScreenPoint(GameObject.Find("Player")), new Vector3(Screen.width / 2f, Screen.height / 2f, 0f) })
+			{
+				if (offOnLift)
+				{
+					Input.QueueFrame(Finger(0, from, TouchPhase.Began));
+					Host.Frames(1);
+					touch.enabled = false;
+					Input.QueueFrame(Finger(0, from, TouchPhase.Ended));
+					Host.Frames(1);
+					touch.enabled = true;
+				}
+				else
+				{
+					Host.Drag(from, pause.x - from.x, pause.y - from.y);
+				}
+				downs = 0;
+				Run("drag - 0 -200");
+				Assert.Equal(1, downs);
+			}
+		}
+	}
+
+	[Fact]
+	public void J15_OnlyTheFingerThatTheDefaultHandlerSawDownCallsItsUp()
+	{
+		TouchController touch = Fly();
+		List<int> ups = new List<int>();
+		touch.defaultTouchUpHandler += t => ups.Add(t.fingerId);
+		Vector3 sky = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f), carpet = Host.ScreenPoint(GameObject.Find("Player"));
+		Input.QueueFrame(Finger(0, sky, TouchPhase.Began));
+		Input.QueueFrame(Finger(0, sky, TouchPhase.Stationary), Finger(1, carpet, TouchPhase.Began));
+		Input.QueueFrame(Finger(0, sky, TouchPhase.Stationary), Finger(1, carpet, TouchPhase.Ended));
+		Input.QueueFrame(Finger(0, sky, TouchPhase.Ended));
+		Host.Frames(5);
+		Assert.Equal(new[] { 0 }, ups);
 	}
 }
