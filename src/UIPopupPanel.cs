@@ -134,8 +134,8 @@ public class UIPopupPanel : MonoBehaviour
 		}
 		else
 		{
-			// A position set without animation never raises onShowComplete or onHideComplete, and
-			// _isActive stays false after Show.
+			// A position set without animation never raises onHideComplete; Show completes
+			// at once itself.
 			transform.localPosition = position;
 		}
 	}
@@ -159,10 +159,10 @@ public class UIPopupPanel : MonoBehaviour
 			onHideComplete(this);
 		
 		// The object is switched off one second after onHideComplete is raised, which gives
-		// listeners that time to react.
+		// listeners that time to react, unless it was shown again meanwhile.
 		yield return new WaitForSeconds(1.0f);
 		
-		if(deactivateOnHide)
+		if(deactivateOnHide && _isHidden)
 			gameObject.SetActive(false);
 	}
 	
@@ -185,6 +185,9 @@ public class UIPopupPanel : MonoBehaviour
 		
 		this.PositionPanel(popupPosition, animated, true);
 		_isHidden = false;
+		
+		if(!animated)
+			ShowComplete();
 	}
 	
 	public void Hide(bool animated)

@@ -88,4 +88,12 @@ public class ControlTests : JobTest
 		Host.Frames(5);
 		Assert.Equal(new[] { 0 }, ups);
 	}
+
+	[Fact]
+	public void J3_ALanguageTappedSoonAfterBackKeepsItsDownloadPanel()
+	{
+		Host.Start("LanguageSelectScene");
+		Run("wait 1", "tap Language_de", "wait 3", "key Escape", "wait 1.5", "tap Language_nl", "wait 3");
+		Assert.NotNull(GameObject.Find("DownloadText"));
+	}
 }
