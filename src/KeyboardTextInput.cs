@@ -39,10 +39,9 @@ public class KeyboardTextInput : MonoBehaviour
 				UpdateWithInput(keyboard.text);
 				previousString = keyboard.text;
 			}
-
 			// Handles backspace when the text did not change, e.g. a hardware key; removing from
 			// empty text leaves it empty.
-			if (Input.GetKeyDown("backspace") && keyboard.text.Equals(previousString))
+			else if (Input.GetKeyDown("backspace") && keyboard.text.Equals(previousString))
 			{
 				keyboard.text = UpdateWithInput(keyboard.text.Substring(0, keyboard.text.Length == 0 ? 0 : keyboard.text.Length - 1));
 			}

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -95,5 +96,19 @@ public class ControlTests : JobTest
 		Host.Start("LanguageSelectScene");
 		Run("wait 1", "tap Language_de", "wait 3", "key Escape", "wait 1.5", "tap Language_nl", "wait 3");
 		Assert.NotNull(GameObject.Find("DownloadText"));
+	}
+
+	[Fact]
+	public void J5_ABackspaceThatTheKeyboardAlreadyTookRemovesOneLetter()
+	{
+		Host.Start("ProfileSelectScene");
+		Run("wait 1", "tap ProfileSlot0", "wait 1.5");
+		// The open keyboard's text as the child types, before done.
+		TouchScreenKeyboard keyboard = (TouchScreenKeyboard)typeof(TouchScreenKeyboard).GetField("open", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		keyboard.text = "Ann";
+		Run("wait 0.5");
+		keyboard.text = "An";
+		Run("key Backspace", "tap DoneButton", "wait 2");
+		Assert.Equal("An", ProfileManager.ActiveProfile.Name);
 	}
 }
