@@ -50,7 +50,7 @@ public class TextMeshHelper : MonoBehaviour
 		
 		string newText = null;
 
-		if(stringId != null)
+		if(!string.IsNullOrEmpty(stringId))
 		{
 			if(string.IsNullOrEmpty(language))
 			{
@@ -152,7 +152,8 @@ public class TextMeshHelper : MonoBehaviour
 			currentString = textMesh.text;
 		}
 
-		if (maxHeight > 0 && textMesh.GetComponent<Renderer>().bounds.extents.y > maxHeight || preventMidWordBreaks && midLineBreak)
+		// The font shrinks a step at a time while the text overflows, but never to zero or below.
+		if ((maxHeight > 0 && textMesh.GetComponent<Renderer>().bounds.extents.y > maxHeight || preventMidWordBreaks && midLineBreak) && textMesh.fontSize > resizeIncrementAmount)
 		{
 			textMesh.fontSize -= resizeIncrementAmount;
 			midLineBreak = false;

@@ -111,4 +111,19 @@ public class ControlTests : JobTest
 		Run("key Backspace", "tap DoneButton", "wait 2");
 		Assert.Equal("An", ProfileManager.ActiveProfile.Name);
 	}
+
+	[Fact]
+	public void J8_ATextWithNoStringIdKeepsItsTextAndAWordTooWideForAnyFontBreaksAtTheSmallest()
+	{
+		Host.Start("PrivacyScene");
+		GameObject sign = new GameObject("Sign");
+		TextMesh text = sign.AddComponent<TextMesh>();
+		text.text = "Abracadabra";
+		text.fontSize = 10;
+		// As the inspector leaves a helper that only wraps its text.
+		Scenes.Set(sign.AddComponent<TextMeshHelper>(), "stringId", "", "maxWidth", 0.01f, "preventMidWordBreaks", true);
+		Run("wait 0.1");
+		Assert.Equal("Abracadabra", text.text.Replace(System.Environment.NewLine, ""));
+		Assert.Equal(2, text.fontSize);
+	}
 }
