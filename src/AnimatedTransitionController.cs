@@ -12,7 +12,8 @@ public class AnimatedTransitionController : TransitionController
 
 	public void Update()
 	{
-		if(animationState == null)
+		// Only a transition that ignores time scale is stepped here; otherwise the animation plays itself.
+		if(animationState == null || !_ignoreTimeScale)
 			return;
 
 		// Voodoo to circumvent mechanim animations lacking continuous update mode on inactive gameObjects..
@@ -40,7 +41,11 @@ public class AnimatedTransitionController : TransitionController
 	public override void TransitionIn()
 	{	
 		if(!_ignoreTimeScale)
+		{
 			GetComponent<Animation>().Play();
+			// Kept so that the midpoint can pause it and TransitionOut resume it.
+			animationState = GetComponent<Animation>()[GetComponent<Animation>().clip.name];
+		}
 		else
 		{
 			animationState = GetComponent<Animation>()[GetComponent<Animation>().clip.name];

@@ -126,4 +126,23 @@ public class ControlTests : JobTest
 		Assert.Equal("Abracadabra", text.text.Replace(System.Environment.NewLine, ""));
 		Assert.Equal(2, text.fontSize);
 	}
+
+	[Fact]
+	public void J22_AnAnimatedTransitionInScaledTimePausesAtItsMidpointAndGoesOut()
+	{
+		Host.Start("LoadingTestScene1");
+		GameObject wipe = new GameObject("Wipe");
+		AnimatedTransitionController transition = wipe.AddComponent<AnimatedTransitionController>();
+		Animation animation = wipe.GetComponent<Animation>();
+		animation.clip = new AnimationClip { name = "Wipe", length = 1f };
+		transition.TransitionIn();
+		Run("wait 0.5");
+		// The clip's event at its middle.
+		wipe.SendMessage("OnTransitionMidpoint");
+		Run("wait 1");
+		Assert.True(animation.isPlaying);
+		transition.TransitionOut();
+		Run("wait 1");
+		Assert.False(animation.isPlaying);
+	}
 }
