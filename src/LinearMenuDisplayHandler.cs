@@ -132,7 +132,7 @@ public class LinearMenuDisplayHandler : BaseTouchReceiver
 		
 		// After 0.1 s at rest the row snaps exactly onto the option and the UI display is shown;
 		// any motion hides it.
-		if (speed < 0.01f && Mathf.Abs(distanceFromNearestOption) < 0.001f)
+		if (Mathf.Abs(speed) < 0.01f && Mathf.Abs(distanceFromNearestOption) < 0.001f)
 		{
 			stillnessCounter += Time.deltaTime;
 			if (stillnessCounter > 0.1f)

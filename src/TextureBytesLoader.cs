@@ -8,6 +8,7 @@ public class TextureBytesLoader : MonoBehaviour
 {
   public TextAsset hdImageAsset;
   public TextAsset sdImageAsset;
+  private Texture2D texture;
 
   /// <summary>
   /// Picks the HD bytes only on the "2x" platform when the device can hold textures above 2048, so
@@ -16,7 +17,7 @@ public class TextureBytesLoader : MonoBehaviour
   private void Awake()
   {
     // The 2x2 size is replaced by LoadImage with the decoded image's own dimensions.
-    Texture2D texture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
+    texture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
     texture.LoadImage(tk2dSystem.CurrentPlatform.Equals("2x") && NativeBridge.DeviceMaximumTextureSize() > 2048 ? hdImageAsset.bytes : sdImageAsset.bytes);
     GetComponent<Renderer>().sharedMaterial.mainTexture = texture;   // sharedMaterial otherwise editor will dirty the scene. On device, meh
   }
@@ -30,5 +31,7 @@ public class TextureBytesLoader : MonoBehaviour
       // texture.
       ren.sharedMaterial = null;
     }
+    // The runtime texture goes with the component; immediately, as edit mode allows no Destroy.
+    DestroyImmediate(texture);
   }
 }
