@@ -254,7 +254,7 @@ public class TouchController : MonoBehaviour {
 				if(capturedTouchObjects[touch.fingerId] == null) {
 					// touchSentToDefaultHandler is one flag shared by all fingers, so while one
 					// finger is down the default down handler is not called again for other
-					// fingers until an end or cancel resets it.
+					// fingers until an end, a cancel or a disable resets it.
 					if((!getTouchObj || alwaysExecDefaultHandler) && !touchSentToDefaultHandler && defaultTouchDownHandler != null) {
 						defaultTouchDownHandler(
 							BuildTouchData(touch.position, touch.deltaPosition, touch.fingerId)
