@@ -44,7 +44,7 @@ public class BlockageObstacle : BaseTouchReceiver
 		if (tapped)
 		{
 			timer += Time.deltaTime;
-			float scale = initialScale;
+			float scale = 0f;
 
 			// Shrinks with quad easing; once past destroyTime it fires the callback and is
 			// destroyed.

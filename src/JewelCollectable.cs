@@ -32,7 +32,7 @@ public class JewelCollectable : Collectable {
 		if (collected) {
 			timer += Time.deltaTime;
 
-			float scale = initialScale;
+			float scale = 0f;
 			if (timer < destroyTime){
 				// Scales from the size at pickup down to zero with a quad ease over destroyTime.
 				scale = Mathf.Lerp(initialScale, 0, EasingUtility.QuadInOut(timer, destroyTime));
