@@ -104,10 +104,10 @@ public class TouchController : MonoBehaviour {
 		
 		_hasTouch	= false;
 		// Touch input takes priority; the mouse is read only when there are no touches at all.
-		int tullyCount = Input.touchCount;
+		int touchCount = Input.touchCount;
 
-		if(tullyCount > 0) {
-			for(int i=0; i < tullyCount; i++) {
+		if(touchCount > 0) {
+			for(int i=0; i < touchCount; i++) {
                 var touch		= Input.GetTouch(i);
                 var doProcess     = (touch.phase != TouchPhase.Canceled);
 				
