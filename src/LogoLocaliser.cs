@@ -13,9 +13,9 @@ public class LogoLocaliser : MonoBehaviour
 
 	public void UpdateTex()
 	{
-		SpriteRenderer logohShadow = GetComponent<SpriteRenderer>();
+		SpriteRenderer logoRenderer = GetComponent<SpriteRenderer>();
 
-		if(logohShadow)
+		if(logoRenderer)
 		{
 			string locale = LocalisationManager.CurrentLocale;
 			if(locale.Equals("es-MX"))
@@ -30,7 +30,7 @@ public class LogoLocaliser : MonoBehaviour
 				
 				if(newSprite != null)
 				{
-					logohShadow.sprite = newSprite;
+					logoRenderer.sprite = newSprite;
 				}	
 			}
 		}
