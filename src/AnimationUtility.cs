@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using System;
-using System.Reflection;
 
 public static class AnimationUtility {
 	
@@ -40,7 +39,7 @@ public static class AnimationUtility {
 		}
 		// callback
 		if (callback != null) {
-			Debug.Log("Calling animation onComplete: " + ((MemberInfo)callback.Method).Name);
+			Debug.Log("Calling animation onComplete: " + callback.Method.Name);
 			callback();
 		}
 	}
@@ -60,7 +59,7 @@ public static class AnimationUtility {
 		}
 		// callback
 		if (callback != null) {
-			Debug.Log("Calling animation onComplete: " + ((MemberInfo)callback.Method).Name);
+			Debug.Log("Calling animation onComplete: " + callback.Method.Name);
 			callback();
 		}
 	}
