@@ -17,7 +17,7 @@ public class UINavigateToButton : UIBaseButton
 	{
 		if (disableColliderOnClick)
 		{
-			Collider col = GetComponent<Collider>() as Collider;
+			Collider col = GetComponent<Collider>();
 			
 			if (col != null)
 			{
@@ -25,7 +25,7 @@ public class UINavigateToButton : UIBaseButton
 			}
 			else
 			{
-				Collider2D collider2D = GetComponent<Collider2D>() as Collider2D;
+				Collider2D collider2D = GetComponent<Collider2D>();
 				
 				if (collider2D != null)
 				{
