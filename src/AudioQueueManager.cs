@@ -129,7 +129,7 @@ public class AudioQueueManager : MonoBehaviour
 				// We find the animation offset by dividing the intParam by the framerate.  The intParam for audio clips that have animations is
 				// the frame that the animation is at when the audio should start firing.
 				// If the NLA is on (in unity) we can find the offset faster by just getting animation[currentAnimationClip].start
-				animOffset = (float)audioClip.intParam / (float)cachedAnimation.GetClip(currentAnimationClip).frameRate;
+				animOffset = (float)audioClip.intParam / cachedAnimation.GetClip(currentAnimationClip).frameRate;
 
 				playClip = delegate()
 				{
