@@ -106,7 +106,7 @@ public class AudioChannelDef
 		else
 		{
 			//clone an existing source
-			GameObject go = (GameObject)Object.Instantiate(audioSources.First().gameObject);
+			GameObject go = Object.Instantiate(audioSources.First().gameObject);
 			mgr = go.GetComponent<AudioQueueManager>();
 		}
 		// Numbered from the count before the caller adds it, e.g. the third source of "Music"

@@ -40,7 +40,7 @@ public partial class AudioManager: MonoBehaviour {
 					decayAudioSourcePrefab.name = "Decay Audio";
 					s = decayAudioSourcePrefab.AddComponent<DecayAudioSource>();
 				} else {
-					var go = (GameObject)Instantiate(decayAudioSourcePrefab);
+					var go = Instantiate(decayAudioSourcePrefab);
 				  s = go.GetComponent<DecayAudioSource>();
 				}
 				
