@@ -413,9 +413,9 @@ public partial class AudioManager: MonoBehaviour {
 
 	void StopInternal(string channelName = null, bool instant = false) {
 		if(string.IsNullOrEmpty(channelName) == false)	{
-			var speech = GetChannel(channelName);
-			if(speech != null)
-				speech.StopAll(instant);
+			var channel = GetChannel(channelName);
+			if(channel != null)
+				channel.StopAll(instant);
 		} else {
 			foreach(AudioChannelDef channel in channels) {
 			  if(channel != null)
