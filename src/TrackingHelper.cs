@@ -42,7 +42,7 @@ public class TrackingHelper
     // Profile and level numbers arrive zero-based and are reported one-based, e.g. profile 0
     // becomes "Create Profile 1".
     dict.Add(suiteName + ".profile", "Create Profile " + (profileNumber + 1));
-    Omniture.TrackState("Create a Profile", dict); ;
+    Omniture.TrackState("Create a Profile", dict);
   }
 
   public static void LocationSelected(string locationName, int levelNumber)
@@ -53,7 +53,7 @@ public class TrackingHelper
     var dict = new Dictionary<string, string>();
     dict.Add(suiteName + ".siteSection", locationName);
     dict.Add(suiteName + ".pageName", "Level" + (levelNumber + 1));
-    Omniture.TrackState("Select Location", dict); ;
+    Omniture.TrackState("Select Location", dict);
   }
 
 	public static void LevelCompleted(string locationName, int levelNumber)
