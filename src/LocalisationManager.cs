@@ -131,7 +131,7 @@ public class LocalisationManager
 	{
 		List<string> newList = new List<string>{ 
 			Path.Combine(string.Format("file:{0}", BundleCachePath), Path.ChangeExtension(sceneName.ToLower(), locale.ToLower())),
- 			Path.Combine(string.Format("{0}",Path.Combine(Application.streamingAssetsPath,"Bundles")), Path.ChangeExtension(sceneName.ToLower(), locale.ToLower()))
+ 			Path.Combine(Path.Combine(Application.streamingAssetsPath,"Bundles"), Path.ChangeExtension(sceneName.ToLower(), locale.ToLower()))
 		};
 
 		if (downloadAllowed)
