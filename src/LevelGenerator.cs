@@ -175,7 +175,7 @@ public class LevelGenerator : MonoBehaviour
 			bool blockage = false;
 
 			// Segment type 3 marks the blockage, whose transition point is recorded.
-			if (levelSegments [i].segmentType == 3) {
+			if (levelSegments [i].segmentType == (int)SegmentCollection.Blockage) {
 				blockage = true;
 			}
 

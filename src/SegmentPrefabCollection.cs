@@ -55,7 +55,7 @@ public class SegmentPrefabCollection : LevelPrefabCollection
 		{
 			// Random.Range with int bounds excludes the upper bound, so the index stays within the
 			// pool.
-			return objects[4].prefabs[easyChestPool[Random.Range(0, easyChestPool.Length)]].GetComponent<LevelSegment>();
+			return objects[(int)SegmentCollection.Chest].prefabs[easyChestPool[Random.Range(0, easyChestPool.Length)]].GetComponent<LevelSegment>();
 		}
 		Debug.LogWarning ("Chest fallback used, missing easy chest pool.");
 		return GetChestSegmentFallback();
@@ -65,7 +65,7 @@ public class SegmentPrefabCollection : LevelPrefabCollection
 	{
 		if (normalChestPool != null && normalChestPool.Length > 0) 
 		{
-			return objects [4].prefabs [normalChestPool [Random.Range (0, normalChestPool.Length)]].GetComponent<LevelSegment> ();
+			return objects [(int)SegmentCollection.Chest].prefabs [normalChestPool [Random.Range (0, normalChestPool.Length)]].GetComponent<LevelSegment> ();
 		}
 		Debug.LogWarning ("Chest fallback used, missing normal chest pool.");
 		return GetChestSegmentFallback();
@@ -74,9 +74,9 @@ public class SegmentPrefabCollection : LevelPrefabCollection
 	private LevelSegment GetChestSegmentFallback()
 	{
 		// Returns null when objects[4] has no prefabs, so callers must handle a null segment.
-		if(this.objects[4].prefabs.Length > 0)
+		if(this.objects[(int)SegmentCollection.Chest].prefabs.Length > 0)
 		{
-			return this.objects[4].prefabs[Random.Range(0, this.objects[4].prefabs.Length)].GetComponent<LevelSegment>();
+			return this.objects[(int)SegmentCollection.Chest].prefabs[Random.Range(0, this.objects[(int)SegmentCollection.Chest].prefabs.Length)].GetComponent<LevelSegment>();
 		}
 		else
 		{
@@ -86,9 +86,9 @@ public class SegmentPrefabCollection : LevelPrefabCollection
 
 	private bool ContainsEasyChestSegments()
 	{
-		for(int i = 0; i < objects[4].prefabs.Length; ++i)
+		for(int i = 0; i < objects[(int)SegmentCollection.Chest].prefabs.Length; ++i)
 		{
-			if(objects[4].prefabs[i].GetComponent<LevelSegment>().easySegment)
+			if(objects[(int)SegmentCollection.Chest].prefabs[i].GetComponent<LevelSegment>().easySegment)
 			{
 				return true;
 			}
@@ -106,9 +106,9 @@ public class SegmentPrefabCollection : LevelPrefabCollection
 		List<int> normalList = new List<int>();
 		List<int> easyList = new List<int>();
 		
-		for(int i = 0; i < this.objects[4].prefabs.Length; ++i)
+		for(int i = 0; i < this.objects[(int)SegmentCollection.Chest].prefabs.Length; ++i)
 		{
-			if(objects[4].prefabs[i].GetComponent<LevelSegment>().easySegment)
+			if(objects[(int)SegmentCollection.Chest].prefabs[i].GetComponent<LevelSegment>().easySegment)
 			{
 				easyList.Add(i);
 			}
