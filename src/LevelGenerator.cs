@@ -118,7 +118,7 @@ public class LevelGenerator : MonoBehaviour
 			LevelSetupData.instance.coinPrefab = coinPrefab;
 		}
 
-		parallaxController = (Instantiate (LevelSetupData.instance.parallaxControllerPrefab) as GameObject).GetComponent<ParallaxController> ();
+		parallaxController = Instantiate (LevelSetupData.instance.parallaxControllerPrefab).GetComponent<ParallaxController> ();
 		parallaxController.transform.SetParent (levelParent.transform);
 
 		levelSegments = LevelSetupData.instance.GetLevelSegments ();

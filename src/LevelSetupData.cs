@@ -102,22 +102,22 @@ public class LevelSetupData
 			break;
 		case (int)SegmentCollection.Easy:
 			if (levelSegmentCollection.objects [type].prefabs.Length > 0) {
-				segmentPrefab = (GameObject)levelSegmentCollection.objects [type].prefabs [index];
+				segmentPrefab = levelSegmentCollection.objects [type].prefabs [index];
 			}
 			break;
 		case (int)SegmentCollection.Medium:
 			if (levelSegmentCollection.objects [type].prefabs.Length > 0) {
-				segmentPrefab = (GameObject)levelSegmentCollection.objects [type].prefabs [index];
+				segmentPrefab = levelSegmentCollection.objects [type].prefabs [index];
 			}
 			break;
 		case (int)SegmentCollection.Hard:
 			if (levelSegmentCollection.objects [type].prefabs.Length > 0) {
-				segmentPrefab = (GameObject)levelSegmentCollection.objects [type].prefabs [index];
+				segmentPrefab = levelSegmentCollection.objects [type].prefabs [index];
 			}
 			break;
 		case (int)SegmentCollection.Chest:
 			if (levelSegmentCollection.objects [type].prefabs.Length > 0) {
-				segmentPrefab = (GameObject)levelSegmentCollection.objects [type].prefabs [index];
+				segmentPrefab = levelSegmentCollection.objects [type].prefabs [index];
 			}
 			break;
 		}

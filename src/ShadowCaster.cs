@@ -290,7 +290,7 @@ public class ShadowCaster : MonoBehaviour {
 
 		// U runs 0 to just under 1 across pairs; 10 verts give steps of 0.2 with the last pair at
 		// 0.8.
-		float step = 1.0f / ((float)vertCount * 0.5f);
+		float step = 1.0f / (vertCount * 0.5f);
 		float xPos = 0f;
 		for (int i = 0; i < vertCount; i += 2) {
 			uvs [i] = new Vector2 (xPos, 1f);
