@@ -92,7 +92,6 @@ public class LevelSetupData
 	public LevelSegment GetSegment (int type, int index)
 	{
 		GameObject segmentPrefab = null;
-		LevelSegment segmentComponent = null;
 
 		switch (type) {
 		default:
@@ -122,9 +121,7 @@ public class LevelSetupData
 			break;
 		}
 
-		segmentComponent = segmentPrefab.GetComponent<LevelSegment> ();
-
-		return segmentComponent;
+		return segmentPrefab.GetComponent<LevelSegment> ();
 	}
 	
 	/// <summary>

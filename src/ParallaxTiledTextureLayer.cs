@@ -20,8 +20,7 @@ public class ParallaxTiledTextureLayer : ParallaxLayer
 	/// not snap back next frame.
 	/// </summary>
 	public float position { set {
-			Vector3 scrollDistVec = Vector3.zero;
-			scrollDistVec = transform.position;
+			Vector3 scrollDistVec = transform.position;
 			
 			scrollDistVec.x = value;
 

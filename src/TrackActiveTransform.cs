@@ -56,9 +56,7 @@ public class TrackActiveTransform : MonoBehaviour
 				// subtracted so that point lands on the target.
 				translateOffset = -Vector3.Scale(trackOffsetTransform.localPosition, cachedTransform.localScale);
 				
-				var quat = trackOffsetTransform.localRotation;
-			
-				rotateOffset = quat.eulerAngles;
+				rotateOffset = trackOffsetTransform.localRotation.eulerAngles;
 				scaleOffset = trackOffsetTransform.localScale;
 			}
 			

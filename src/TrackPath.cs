@@ -38,8 +38,7 @@ public class TrackWaypoint
 			float radRoll = Mathf.Deg2Rad*angleRoll;
 			float radYaw = Mathf.Deg2Rad*angleYaw;
 			Vector3 lengthVec = new Vector3(Mathf.Cos(radRoll)*Mathf.Sin(radYaw), Mathf.Sin(radRoll), Mathf.Cos(radRoll)*Mathf.Cos(radYaw));
-			Vector3 newPoint = origin + lengthVec*distanceLeft;
-			return newPoint;
+			return origin + lengthVec*distanceLeft;
 		}
 	}
 
@@ -54,8 +53,7 @@ public class TrackWaypoint
 			float radRoll = Mathf.Deg2Rad*angleRoll;
 			float radYaw = Mathf.Deg2Rad*angleYaw;
 			Vector3 lengthVec = new Vector3(Mathf.Cos(radRoll)*Mathf.Sin(radYaw), Mathf.Sin(radRoll), Mathf.Cos(radRoll)*Mathf.Cos(radYaw));
-			Vector3 newPoint = origin - lengthVec*distanceRight;
-			return newPoint;
+			return origin - lengthVec*distanceRight;
 		}
 	}
 }
@@ -77,9 +75,7 @@ public class TrackPath : MonoBehaviour
 
 	public TrackPathData GetPathData(Vector3 point)
 	{
-		TrackPathData newData = new TrackPathData();
-
-		return newData;
+		return new TrackPathData();
 	}
 
 	private void OnDrawGizmosSelected()
