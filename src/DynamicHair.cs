@@ -16,7 +16,7 @@ public class DynamicHair : MonoBehaviour {
 	public float[] constraints;
 	private float[] startY;
 
-	private float index;
+	private float timer;
 
 	protected void Awake() {
 
@@ -42,7 +42,7 @@ public class DynamicHair : MonoBehaviour {
 	}
 
 	protected void Update() {
-		index += Time.deltaTime;
+		timer += Time.deltaTime;
 		UpdateConstraints();
 	}
 
@@ -87,7 +87,7 @@ public class DynamicHair : MonoBehaviour {
 
 			// Each bone further down sways wider by increment. With the defaults, bone 0 swings
 			// 0.2, bone 1 swings 3.2 and bone 2 swings 6.2 around its start height.
-			float y = Mathf.Sin(omega * index) * (amplitude + offset) + startY[i];
+			float y = Mathf.Sin(omega * timer) * (amplitude + offset) + startY[i];
 
 			offset += increment;
 

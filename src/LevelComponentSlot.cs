@@ -62,10 +62,10 @@ public class LevelComponentSlot : MonoBehaviour
 			DestroyImmediate (instantiatedInstance);
 		}
 
-		GameObject instantiatedPrefab = LevelSetupData.instance.GetGameObjectForComponent (index, parentSegmentIndex);
+		GameObject prefab = LevelSetupData.instance.GetGameObjectForComponent (index, parentSegmentIndex);
 
-		if (instantiatedPrefab != null) {
-			instantiatedInstance = Instantiate (instantiatedPrefab, transform.position, Quaternion.identity);
+		if (prefab != null) {
+			instantiatedInstance = Instantiate (prefab, transform.position, Quaternion.identity);
 
 			// Keeps the slot's x and y but forces the depth of layer 1 so all placed objects share
 			// one draw layer.

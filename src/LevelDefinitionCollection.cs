@@ -48,8 +48,8 @@ public class LevelDefinitionCollection : ScriptableObject
 
 		levelDefinitions = new LevelDefinition[oldDefinition.Length + 1];
 
-		for (int oldCount = 0; oldCount < oldDefinition.Length; oldCount++) {
-			levelDefinitions [oldCount] = oldDefinition [oldCount];
+		for (int i = 0; i < oldDefinition.Length; i++) {
+			levelDefinitions [i] = oldDefinition [i];
 		}
 
 		levelDefinitions [levelDefinitions.Length - 1] = level;

@@ -20,13 +20,13 @@ public class ParallaxTiledTextureLayer : ParallaxLayer
 	/// not snap back next frame.
 	/// </summary>
 	public float position { set {
-			Vector3 scrollDistVec = transform.position;
+			Vector3 newPosition = transform.position;
 			
-			scrollDistVec.x = value;
+			newPosition.x = value;
 
-			scrollDistVec.z = LayerHelper.LayerDepth(layerNumber);
-			initialPosition = scrollDistVec;
-			transform.position = scrollDistVec;
+			newPosition.z = LayerHelper.LayerDepth(layerNumber);
+			initialPosition = newPosition;
+			transform.position = newPosition;
 		}
 	}
 	

@@ -248,10 +248,10 @@ public class ShadowCaster : MonoBehaviour {
 		// one sub-mesh to the next.
 		vertsIndex = 0;
 		for (int j = 0; j < meshList.Count; j++){
-			List<Vector3> verts = meshList[j];
+			List<Vector3> subVerts = meshList[j];
 
 			// Each pair after the first adds two triangles; 3 pairs (6 verts) give 12 indices.
-			int[] subTris = new int[(verts.Count - 2) * 3];
+			int[] subTris = new int[(subVerts.Count - 2) * 3];
 
 			for (int i = 0; i < subTris.Length; i += 6) {
 				subTris[i] = vertsIndex;
