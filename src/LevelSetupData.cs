@@ -92,7 +92,6 @@ public class LevelSetupData
 	public LevelSegment GetSegment (int type, int index)
 	{
 		GameObject segmentPrefab = null;
-		LevelSegment segmentComponent = null;
 
 		switch (type) {
 		default:
@@ -102,29 +101,27 @@ public class LevelSetupData
 			break;
 		case (int)SegmentCollection.Easy:
 			if (levelSegmentCollection.objects [type].prefabs.Length > 0) {
-				segmentPrefab = (GameObject)levelSegmentCollection.objects [type].prefabs [index];
+				segmentPrefab = levelSegmentCollection.objects [type].prefabs [index];
 			}
 			break;
 		case (int)SegmentCollection.Medium:
 			if (levelSegmentCollection.objects [type].prefabs.Length > 0) {
-				segmentPrefab = (GameObject)levelSegmentCollection.objects [type].prefabs [index];
+				segmentPrefab = levelSegmentCollection.objects [type].prefabs [index];
 			}
 			break;
 		case (int)SegmentCollection.Hard:
 			if (levelSegmentCollection.objects [type].prefabs.Length > 0) {
-				segmentPrefab = (GameObject)levelSegmentCollection.objects [type].prefabs [index];
+				segmentPrefab = levelSegmentCollection.objects [type].prefabs [index];
 			}
 			break;
 		case (int)SegmentCollection.Chest:
 			if (levelSegmentCollection.objects [type].prefabs.Length > 0) {
-				segmentPrefab = (GameObject)levelSegmentCollection.objects [type].prefabs [index];
+				segmentPrefab = levelSegmentCollection.objects [type].prefabs [index];
 			}
 			break;
 		}
 
-		segmentComponent = segmentPrefab.GetComponent<LevelSegment> ();
-
-		return segmentComponent;
+		return segmentPrefab.GetComponent<LevelSegment> ();
 	}
 	
 	/// <summary>
