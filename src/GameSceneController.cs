@@ -152,20 +152,20 @@ public class GameSceneController : SceneController
 
     private static void FirstChestCountChange()
     {
-        var f = new List<object>();
-        f.Add("chestCount");
-        f.Add(LevelSetupData.instance.chestSegmentCount);
+        var parameters = new List<object>();
+        parameters.Add("chestCount");
+        parameters.Add(LevelSetupData.instance.chestSegmentCount);
 
-        AudioManager.Play("chest_count_group", 0, f.ToArray());
+        AudioManager.Play("chest_count_group", 0, parameters.ToArray());
     }
 
     public static void PlayLevelMusic(string clipName)
     {
-        var l = new List<object>();
-        l.Add(ApplicationModel.levelName.ToLower());
-        l.Add(true);
+        var parameters = new List<object>();
+        parameters.Add(ApplicationModel.levelName.ToLower());
+        parameters.Add(true);
 
-        AudioManager.Play(clipName, 0, l.ToArray());
+        AudioManager.Play(clipName, 0, parameters.ToArray());
     }
 
     public void IncrementScore()
