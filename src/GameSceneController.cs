@@ -268,7 +268,7 @@ public class GameSceneController : SceneController
     public void OnEndOfLevel()
     {
         // The end stinger starts 0.1 seconds later, after the overlay is shown.
-        Utility.PerformAction(this as MonoBehaviour, 0.1f, () => PlayLevelMusic("end_stinger"), string.Empty);
+        Utility.PerformAction(this, 0.1f, () => PlayLevelMusic("end_stinger"), string.Empty);
 
         ProfileManager.ActiveProfile.CollectJewels(jewelManager.collectedJewels.ToArray());
         endOfLevelOverlay.Show();
