@@ -288,15 +288,15 @@ public class GameSceneController : SceneController
         SceneManager.LoadLevelWithLoadingScene("PuzzleBoxScene", true, null, "DefaultLoadingScene");
     }
 
-    public void PlayRevealAtPosition(Vector3 newPosition, int layerMask = 0)
+    public void PlayRevealAtPosition(Vector3 newPosition, int layer = 0)
     {
         if (prizeRevealParticles != null)
         {
             // The particles are moved to the caller's layer so the camera that draws that layer
             // shows them.
-            if (prizeRevealParticles.gameObject.layer != layerMask)
+            if (prizeRevealParticles.gameObject.layer != layer)
             {
-                Utility.SetLayerRecursive(prizeRevealParticles.gameObject, layerMask);
+                Utility.SetLayerRecursive(prizeRevealParticles.gameObject, layer);
             }
             
             prizeRevealParticles.transform.position = newPosition;
@@ -308,13 +308,13 @@ public class GameSceneController : SceneController
         }
     }
 
-    public void PlayChestOpenAtPosition(Vector3 newPosition, int layerMask = 0)
+    public void PlayChestOpenAtPosition(Vector3 newPosition, int layer = 0)
     {
         if (chestOpenParticles != null)
         {
-            if (chestOpenParticles.gameObject.layer != layerMask)
+            if (chestOpenParticles.gameObject.layer != layer)
             {
-                Utility.SetLayerRecursive(chestOpenParticles.gameObject, layerMask);
+                Utility.SetLayerRecursive(chestOpenParticles.gameObject, layer);
             }
             
             chestOpenParticles.transform.position = newPosition;
