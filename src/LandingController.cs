@@ -124,11 +124,11 @@ public class LandingController : MonoBehaviour {
 		moving = true;
 	}
 
-	public void TakeOffToLocation(Vector2 TakeOffToLocation, System.Action completeAction) {
+	public void TakeOffToLocation(Vector2 takeOffLocation, System.Action completeAction) {
 		path = new Vector3[2];
 		this.completeAction = completeAction;
 
-		path[1] = TakeOffToLocation;
+		path[1] = takeOffLocation;
 		path[0] = new Vector3(path[1].x - (Mathf.Abs(path[1].x - transform.position.x) * 0.5f), path[1].y, 0f);
 
 		targetIndex = 0;
