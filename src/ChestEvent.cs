@@ -153,10 +153,10 @@ public class ChestEvent : LandingEvent
 		// The prefab path is picked at random from gestureShapePrefabs, which must hold at least
 		// one entry. The shape is placed one unit in front of the camera's z, at the camera's
 		// centre.
-		gestureShape = (Instantiate(Resources.Load<GameObject>(gestureShapePrefabs[UnityEngine.Random.Range(0, gestureShapePrefabs.Length)]),
+		gestureShape = Instantiate(Resources.Load<GameObject>(gestureShapePrefabs[UnityEngine.Random.Range(0, gestureShapePrefabs.Length)]),
 	                        			new Vector3(gameCamera.Centre.x,
 	                            		gameCamera.Centre.y,
-	                            		gameCamera.transform.position.z + 1), Quaternion.identity) as GameObject).GetComponent<GestureShape>();
+	                            		gameCamera.transform.position.z + 1), Quaternion.identity).GetComponent<GestureShape>();
 		
 		AudioManager.Play("trace_pattern_appears_sfx");
 		

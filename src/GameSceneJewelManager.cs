@@ -51,7 +51,7 @@ public class GameSceneJewelManager : MonoBehaviour
         jewelCollectable.particleEffectPrefab = jewelParticlePrefab;
         jewelCollectable.jewelType = currentJewelType;
 
-        GameObject jewelConstantParticleObject = (GameObject)Instantiate (jewelConstantParticlePrefab);
+        GameObject jewelConstantParticleObject = Instantiate (jewelConstantParticlePrefab);
         jewelConstantParticleObject.transform.SetParent (jewelObject.transform);
         // Vector3.back puts the constant particles one unit nearer the camera than the jewel.
         jewelConstantParticleObject.transform.localPosition = Vector3.back;
