@@ -66,7 +66,7 @@ public class BlockageEvent : LandingEvent
 	private void OnTouchBegin(TouchData touch)
 	{
 		// Only the first finger is followed; -1 means none.
-		if (!(touchID == -1))
+		if (touchID != -1)
 			return;
 
 		tapping = true;
