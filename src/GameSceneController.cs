@@ -152,20 +152,20 @@ public class GameSceneController : SceneController
 
     private static void FirstChestCountChange()
     {
-        var f = new List<object>();
-        f.Add("chestCount");
-        f.Add(LevelSetupData.instance.chestSegmentCount);
+        var parameters = new List<object>();
+        parameters.Add("chestCount");
+        parameters.Add(LevelSetupData.instance.chestSegmentCount);
 
-        AudioManager.Play("chest_count_group", 0, f.ToArray());
+        AudioManager.Play("chest_count_group", 0, parameters.ToArray());
     }
 
     public static void PlayLevelMusic(string clipName)
     {
-        var l = new List<object>();
-        l.Add(ApplicationModel.levelName.ToLower());
-        l.Add(true);
+        var parameters = new List<object>();
+        parameters.Add(ApplicationModel.levelName.ToLower());
+        parameters.Add(true);
 
-        AudioManager.Play(clipName, 0, l.ToArray());
+        AudioManager.Play(clipName, 0, parameters.ToArray());
     }
 
     public void IncrementScore()
@@ -268,7 +268,7 @@ public class GameSceneController : SceneController
     public void OnEndOfLevel()
     {
         // The end stinger starts 0.1 seconds later, after the overlay is shown.
-        Utility.PerformAction(this as MonoBehaviour, 0.1f, () => PlayLevelMusic("end_stinger"), string.Empty);
+        Utility.PerformAction(this, 0.1f, () => PlayLevelMusic("end_stinger"), string.Empty);
 
         ProfileManager.ActiveProfile.CollectJewels(jewelManager.collectedJewels.ToArray());
         endOfLevelOverlay.Show();
@@ -288,15 +288,15 @@ public class GameSceneController : SceneController
         SceneManager.LoadLevelWithLoadingScene("PuzzleBoxScene", true, null, "DefaultLoadingScene");
     }
 
-    public void PlayRevealAtPosition(Vector3 newPosition, int layerMask = 0)
+    public void PlayRevealAtPosition(Vector3 newPosition, int layer = 0)
     {
         if (prizeRevealParticles != null)
         {
             // The particles are moved to the caller's layer so the camera that draws that layer
             // shows them.
-            if (prizeRevealParticles.gameObject.layer != layerMask)
+            if (prizeRevealParticles.gameObject.layer != layer)
             {
-                Utility.SetLayerRecursive(prizeRevealParticles.gameObject, layerMask);
+                Utility.SetLayerRecursive(prizeRevealParticles.gameObject, layer);
             }
             
             prizeRevealParticles.transform.position = newPosition;
@@ -308,13 +308,13 @@ public class GameSceneController : SceneController
         }
     }
 
-    public void PlayChestOpenAtPosition(Vector3 newPosition, int layerMask = 0)
+    public void PlayChestOpenAtPosition(Vector3 newPosition, int layer = 0)
     {
         if (chestOpenParticles != null)
         {
-            if (chestOpenParticles.gameObject.layer != layerMask)
+            if (chestOpenParticles.gameObject.layer != layer)
             {
-                Utility.SetLayerRecursive(chestOpenParticles.gameObject, layerMask);
+                Utility.SetLayerRecursive(chestOpenParticles.gameObject, layer);
             }
             
             chestOpenParticles.transform.position = newPosition;
