@@ -54,7 +54,7 @@ public class HubSceneController : SceneController
 		// First visit: touch, menu and gallery stay hidden until the intro animation reveals them.
 		if (ProfileManager.ActiveProfile.IsHubSceneFirstPlay) 
 		{
-			GameObject introObj = Instantiate(Resources.Load<GameObject>(introAnimationString)) as GameObject;
+			GameObject introObj = Instantiate(Resources.Load<GameObject>(introAnimationString));
 			introObj.transform.SetParent(transform, true);
 			introAnimation = introObj.GetComponent<GAF.Core.GAFMovieClip>();
 

@@ -152,7 +152,7 @@ public class PrizeGalleryMenu : MonoBehaviour
           latestPos = slotXPosition;
         }
 
-        GameObject goInstance = (GameObject)Instantiate(menuOptionPrefab);
+        GameObject goInstance = Instantiate(menuOptionPrefab);
         PrizeGalleryMenuOption menuItem = goInstance.GetComponent<PrizeGalleryMenuOption>();
         menuItem.transform.parent = menuSlot.transform;
         menuItem.transform.localPosition = Vector3.zero;
