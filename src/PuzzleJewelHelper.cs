@@ -46,19 +46,19 @@ public class PuzzleJewelHelper : MonoBehaviour
   /// <returns></returns>
   public static PuzzleDef GetCurrentPuzzleDef()
   {
-    int profile = ProfileManager.ActiveProfile.PuzzleId;
-    if (profile < 0)
+    int puzzleId = ProfileManager.ActiveProfile.PuzzleId;
+    if (puzzleId < 0)
     {
       ProfileManager.ActiveProfile.PuzzleId = 0;
       return LoadPuzzleDef(0);
     }
-    else if (profile < GetPuzzleDefCount())
-      return LoadPuzzleDef(profile);
+    else if (puzzleId < GetPuzzleDefCount())
+      return LoadPuzzleDef(puzzleId);
     else
     {
       // With 10 puzzles and PuzzleId 12, this loads index 9, the last puzzle.
-      profile = GetPuzzleDefCount() - 1;
-      return LoadPuzzleDef(profile);
+      puzzleId = GetPuzzleDefCount() - 1;
+      return LoadPuzzleDef(puzzleId);
     }
       
   }
