@@ -120,7 +120,7 @@ public class PrizeGalleryMenu : MonoBehaviour
     menuSlotContainer.transform.localPosition = new Vector3(slotXPosition, 0, 0);
     menuSlotContainer.name = "MenuSlotContainer";
     
-    float prevestPos = 0;
+    float earliestPos = 0;
     float latestPos = 0;
 
     int slot = 0;
@@ -144,8 +144,8 @@ public class PrizeGalleryMenu : MonoBehaviour
 
         ++slot;
 
-        if (slotXPosition < prevestPos)
-          prevestPos = slotXPosition;
+        if (slotXPosition < earliestPos)
+          earliestPos = slotXPosition;
 
         if (slotXPosition > latestPos)
         {
@@ -161,7 +161,7 @@ public class PrizeGalleryMenu : MonoBehaviour
     }
 
     // The wrap threshold is half this width on either side of the centre.
-    menuWidth = latestPos - prevestPos;
+    menuWidth = latestPos - earliestPos;
 
     menuOptions = GetComponentsInChildren<PrizeGalleryMenuOption>();
     ShowItems();
