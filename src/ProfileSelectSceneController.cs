@@ -172,13 +172,13 @@ public class ProfileSelectSceneController : SceneController
         }
     }
 
-    public void DisableProfileColliders(int colliderEnabled = -1)
+    public void DisableProfileColliders(int enabledColliderIndex = -1)
     {
         for(int i=0; i<profileColliders.Length; i++)
         {
             // The slot passed in keeps its collider, so the button being touched can finish its
             // gesture. The default of -1 disables every slot.
-            if(i != colliderEnabled)
+            if(i != enabledColliderIndex)
             {
                 profileColliders[i].enabled = false;
             }
