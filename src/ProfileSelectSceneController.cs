@@ -137,9 +137,9 @@ public class ProfileSelectSceneController : SceneController
         // Play button when the timeout fires.
         AudioManager.Play("entry_group", 0, new TimedAction(OnEntryAudioPlayed, 1f));
 
-        AudioTimeoutTrigger triggers = AudioManager.GetTimeoutTrigger();
-        triggers.timeoutAudioID = "play_timeout";
-        triggers.callbacks.Add(new TimedAction(AttractPlayButton, 0.2f));
+        AudioTimeoutTrigger timeoutTrigger = AudioManager.GetTimeoutTrigger();
+        timeoutTrigger.timeoutAudioID = "play_timeout";
+        timeoutTrigger.callbacks.Add(new TimedAction(AttractPlayButton, 0.2f));
         AudioManager.TimeoutEnabled = false;
     }
 
