@@ -241,9 +241,7 @@ public class PrizeGalleryMenu : MonoBehaviour
 	  return;
  
     // Convert screen position to world position
-    Vector3 conv_pos = Camera.main.ScreenToWorldPoint(touch.position);
-
-    lastTouchPos = conv_pos;
+    lastTouchPos = Camera.main.ScreenToWorldPoint(touch.position);
   }
  
   public void OnTouchEnd(TouchData touch)
