@@ -120,7 +120,7 @@ public class PrizeGalleryMenu : MonoBehaviour
     menuSlotContainer.transform.localPosition = new Vector3(slotXPosition, 0, 0);
     menuSlotContainer.name = "MenuSlotContainer";
     
-    float prevestPos = 0;
+    float earliestPos = 0;
     float latestPos = 0;
 
     int slot = 0;
@@ -144,15 +144,15 @@ public class PrizeGalleryMenu : MonoBehaviour
 
         ++slot;
 
-        if (slotXPosition < prevestPos)
-          prevestPos = slotXPosition;
+        if (slotXPosition < earliestPos)
+          earliestPos = slotXPosition;
 
         if (slotXPosition > latestPos)
         {
           latestPos = slotXPosition;
         }
 
-        GameObject goInstance = (GameObject)Instantiate(menuOptionPrefab);
+        GameObject goInstance = Instantiate(menuOptionPrefab);
         PrizeGalleryMenuOption menuItem = goInstance.GetComponent<PrizeGalleryMenuOption>();
         menuItem.transform.parent = menuSlot.transform;
         menuItem.transform.localPosition = Vector3.zero;
@@ -161,7 +161,7 @@ public class PrizeGalleryMenu : MonoBehaviour
     }
 
     // The wrap threshold is half this width on either side of the centre.
-    menuWidth = latestPos - prevestPos;
+    menuWidth = latestPos - earliestPos;
 
     menuOptions = GetComponentsInChildren<PrizeGalleryMenuOption>();
     ShowItems();
@@ -241,9 +241,7 @@ public class PrizeGalleryMenu : MonoBehaviour
 	  return;
  
     // Convert screen position to world position
-    Vector3 conv_pos = Camera.main.ScreenToWorldPoint(touch.position);
-
-    lastTouchPos = conv_pos;
+    lastTouchPos = Camera.main.ScreenToWorldPoint(touch.position);
   }
  
   public void OnTouchEnd(TouchData touch)
