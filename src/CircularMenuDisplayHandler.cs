@@ -36,7 +36,7 @@ public class CircularMenuDisplayHandler : MonoBehaviour
 		this.activeMenuOptions = new GameObject[menuOptionPrefabs.Length];
 		for (int n = 0; n < menuOptionPrefabs.Length; n++)
 		{
-			GameObject newMenuOption = Instantiate(menuOptionPrefabs[n]) as GameObject;
+			GameObject newMenuOption = Instantiate(menuOptionPrefabs[n]);
 			newMenuOption.GetComponent<MenuOption>().menuOrderIndex = n;
 			this.activeMenuOptions[n] = newMenuOption;
 		}

@@ -61,6 +61,6 @@ public class LipFlapController : MonoBehaviour
 	/// </summary>
 	public void SetTransformObject()
 	{
-		transformObject = this.bakedMovieClip.getObject(bakedMovieClip.partNameToObjectID(partName));
+		transformObject = (GAFBakedObject)this.bakedMovieClip.getObject(bakedMovieClip.partNameToObjectID(partName));
 	}
 }

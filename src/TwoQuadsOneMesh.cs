@@ -40,7 +40,7 @@ public class TwoQuadsOneMesh : MonoBehaviour {
 		
 		mesh.SetTriangles (tris, 0);
 		
-		// The second quad uses verts 4 to 7; verts 2 and 3 belong to neither.
+		// The second quad uses verts 4 to 7.
 		i += 4;
 		
 		tris[0] = i;
