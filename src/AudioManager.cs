@@ -59,8 +59,8 @@ public partial class AudioManager: MonoBehaviour {
 	public readonly string[] defaultChannels = { "vox", "music", "sfx" };
 
 	static AudioManager staticInstance = null;
-	private AudioTimeoutTrigger tempAudioTimeoutTrigger = null;
-	private bool tempAudioTimeoutTriggerEnabledState = false;
+	private AudioTimeoutTrigger savedTimeoutTrigger = null;
+	private bool savedTimeoutTriggerEnabledState = false;
 
 	#region interface
 	
@@ -278,9 +278,9 @@ public partial class AudioManager: MonoBehaviour {
 			return;
 		}
 
-		tempAudioTimeoutTrigger = TimeoutTrigger;
-		tempAudioTimeoutTriggerEnabledState = TimeoutTrigger.enabled;
-		tempAudioTimeoutTrigger.enabled = false;
+		savedTimeoutTrigger = TimeoutTrigger;
+		savedTimeoutTriggerEnabledState = TimeoutTrigger.enabled;
+		savedTimeoutTrigger.enabled = false;
 
 		timeoutTrigger = tempTimeoutTrigger;
 	}
@@ -292,14 +292,14 @@ public partial class AudioManager: MonoBehaviour {
 	private void RestoreTemporaryTimeoutTriggerInternal() {
 		if (IsUsingTemporaryTimeoutTriggerInternal()) {
 			Destroy(timeoutTrigger);
-			timeoutTrigger = tempAudioTimeoutTrigger;
-			timeoutTrigger.enabled = tempAudioTimeoutTriggerEnabledState;
-			tempAudioTimeoutTrigger = null;
+			timeoutTrigger = savedTimeoutTrigger;
+			timeoutTrigger.enabled = savedTimeoutTriggerEnabledState;
+			savedTimeoutTrigger = null;
 		}
 	}
 
 	private bool IsUsingTemporaryTimeoutTriggerInternal() {
-		return (tempAudioTimeoutTrigger != null);
+		return (savedTimeoutTrigger != null);
 	}
 
 	public static void ResetTimeout() {
